@@ -1,0 +1,112 @@
+using Script.Data;
+using Script.Data.Types;
+using Script.Utils;
+using Script.View;
+using DarkTonic.MasterAudio;
+using Script.Utils.Ads;
+using Script.Utils.Analytics;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Script.Gui
+{
+    public class MainMenu : MenuBase
+    {
+        public Button btnPlay;
+        public Button settingsButton;
+        private CoinsPanel coinsPanel;
+        private PowerupItemPanel[] powerupItems;
+        private PowerupBoosterPanel extraLifePanel;
+
+        private void Awake()
+        {
+            powerupItems = GetComponentsInChildren<PowerupItemPanel>();
+            coinsPanel = GetComponentInChildren<CoinsPanel>();
+        }
+
+        private void Start()
+        {
+            foreach (var powerupItem in powerupItems)
+            {
+                ProcessPowerupItem(powerupItem);
+            }
+            btnPlay.onClick.AddListener(OnPlayClicked);
+            coinsPanel.count = Main.playerData.Coins;
+            UpdateCoins();
+            UpdatePanels();
+        }
+
+        private void OnPlayClicked()
+        {
+            btnPlay.onClick.RemoveAllListeners();
+            MasterAudio.PlaySound("button_click");
+            Main.StartEscapeSequence();
+        }
+
+        private void ProcessPowerupItem(PowerupItemPanel powerupItem)
+        {
+            var btnUpgrade = powerupItem.GetComponent<Button>();
+            btnUpgrade.onClick.AddListener(() =>
+            {
+                OnPowerupBoosterClicked(powerupItem);
+            });
+        }
+
+        private void OnPowerupBoosterClicked(PowerupItemPanel powerupItem)
+        {
+            var powerupLevel = LocalData.GetPowerupLevel(powerupItem.powerupType);
+            if (powerupLevel >= 3) return;
+
+            var cost = Configurations.GetPowerupCost(powerupItem.powerupType);
+            if (coinsPanel.count < cost)
+            {
+                coinsPanel.Highlight();
+                return;
+            }
+            
+            LocalData.UpgradePowerup(powerupItem.powerupType);
+            AnalyticsWrapper.ReportWatchedVideo(powerupItem.powerupType, Main.playerData.Coins);
+
+            Main.playerData.Coins -= cost;
+            coinsPanel.count -= cost;
+            LocalData.data.totalGemsSpent += cost;
+            LocalData.data.totalPowerupsBought += 1;
+            
+            UpdateCoins();
+            UpdatePanels();
+            
+            MasterAudio.PlaySound("button_click");
+        }
+
+        private void OnExtraLifeClicked()
+        {
+            if (coinsPanel.count < Configurations.Constants.powerups.extraLife.cost)
+            {
+                coinsPanel.Highlight();
+                return;
+            }
+            
+            AnalyticsWrapper.ReportWatchedVideo(PowerupType.ExtraLife, Main.playerData.Coins);
+            
+            UpdateCoins();
+            UpdatePanels();
+            
+            MasterAudio.PlaySound("button_click");
+        }
+
+        private void UpdateCoins()
+        {
+            var coinsCount = Main.playerData.Coins;
+            coinsPanel.count = coinsCount;
+            coinsPanel.UpdateView();
+        }
+
+        private void UpdatePanels()
+        {
+            foreach (var powerupItem in powerupItems)
+            {
+                powerupItem.UpdateData();
+            }
+        }
+    }
+}

@@ -1,0 +1,214 @@
+using System.Linq;
+using UnityEngine;
+using Script.Data.Types;
+using Script.Data.Structs.GameObjects;
+using System.Collections.Generic;
+using Script.SegmentEditor;
+
+
+namespace SegmentEditor {
+    public class HotspotEditor : HotspotEditorBase {
+        public HotspotEditorGameItem[] items;
+        private HotspotEditorType[] flotingTypes = new HotspotEditorType[] {HotspotEditorType.GEM, HotspotEditorType.PATROL_BEAST, HotspotEditorType.ROCKET};
+        [Range(-1, 100)] public int percentage;
+        public string group;
+
+        public SegmentEditorSingle segmentEditor {
+            get { return GetComponentInParent<SegmentEditorSingle>(); }
+        }
+
+        public HotspotEditorGameItem CreatureShown {
+            get { return items[0]; }
+        }
+
+        void OnDrawGizmosSelected() {
+            if (segmentEditor == null || segmentEditor.Terrain == null) {
+                return;
+            }
+
+            if (CreatureShown.type == HotspotEditorType.ROCKET) {
+                Gizmos.color = Color.yellow;
+                float x = transform.position.x - 3800;
+                Gizmos.DrawLine(new Vector3(x, 0, 0), new Vector3(x, -1024, 0));
+                Gizmos.color = Color.red;
+                float x2 = transform.position.x - 1800;
+                Gizmos.DrawLine(new Vector3(x2, 0, 0), new Vector3(x2, -1024, 0));
+                return;
+            }
+
+            Gizmos.color = Color.red;
+            Gizmos.DrawSphere(transform.position, 5f);
+
+            List<string> surfaces = new List<string>();
+
+
+            if (CreatureShown.surfaces.isTop) {
+                surfaces.Add("top");
+            }
+
+            if (CreatureShown.surfaces.isBottom) {
+                surfaces.Add("bottom");
+            }
+
+            if (CreatureShown.surfaces.isTopMiddle) {
+                surfaces.Add("top_middle");
+            }
+
+            if (CreatureShown.surfaces.isBottomMiddle) {
+                surfaces.Add("bottom_middle");
+            }
+
+            float x3 = transform.position.x;
+            if (x3 > segmentEditor.Terrain.width || x3 < 0) {
+                return;
+            }
+
+            Gizmos.color = Color.green;
+            float x4 = transform.position.x;
+            foreach (string surface in surfaces) {
+                float y = segmentEditor.Terrain.GetYAtX((int) x4, surface);
+                if (y == -1) {
+                    return;
+                }
+                Gizmos.DrawSphere(new Vector3(x4, -y, 0), 10f);
+            }
+        }
+
+        public override HotSpotStruct GetData() {
+            HotSpotStruct hotSpotStruct = new HotSpotStruct() {
+                Id = name,
+                X = Mathf.RoundToInt(transform.position.x),
+                Y = Mathf.RoundToInt(-transform.position.y),
+                Percentage = percentage,
+                GameObjects = new GameObjectStruct[] { new GameObjectStruct() {   
+                        Surfaces = CreatureShown.surfaces.ToStrings(),
+                        Type = CreatureShown.type.ToString()
+                } },
+                Group = group
+            };
+            return hotSpotStruct;
+        }
+
+        public override void SetData(HotSpotStruct hotspotData) {
+            name = hotspotData.Id == string.Empty || hotspotData.Id == null ? "0" : hotspotData.Id;
+            transform.position = new Vector3((float) hotspotData.X, (float) (-hotspotData.Y), 0f);
+            percentage = hotspotData.Percentage;
+            items = hotspotData.GameObjects.Select(item => {
+                return new HotspotEditorGameItem() {
+                    
+                    type = (HotspotEditorType)System.Enum.Parse(
+                        typeof(HotspotEditorType), 
+                        item.Type
+                    ),
+                    surfaces = new HotspotEditorSurfaces(item.Surfaces)
+                };
+            }).ToArray();
+            group = hotspotData.Group;
+            if (!flotingTypes.Contains(CreatureShown.type)) {
+                var surfaces = CreatureShown.surfaces.Clone();
+                SnapToClosest();
+                CreatureShown.surfaces = surfaces;
+            }
+        }
+
+        public void PrintPosition() {
+            var x = (int) transform.position.x;
+            var dataStr = new[] {
+                segmentEditor.Terrain.GetYAtX(x, "top"),
+                segmentEditor.Terrain.GetYAtX(x, "bottom"),
+                segmentEditor.Terrain.GetYAtX(x, "top_middle"),
+                segmentEditor.Terrain.GetYAtX(x, "bottom_middle")
+            };
+            Debug.Log(string.Format("x={0}, y={5}, top={1}, bottom={2}, middleTop={3}, middleBottom={4}", 
+                x, 
+                dataStr[0],
+                dataStr[1],
+                dataStr[2],
+                dataStr[3],
+                -transform.position.y
+            ));
+        }
+
+        public void SendToMiddle() {
+            CreatureShown.surfaces.Clear();
+            transform.position = new Vector3(transform.position.x, -segmentEditor.Height * 0.5f);
+        }
+
+        public void SendToSurface(string surface) {
+            SegmentTerrain terrain = segmentEditor.Terrain;
+            float y = terrain.GetYAtX((int) transform.position.x, surface);
+            if (y == -1) {
+                return;
+            }
+
+            switch (CreatureShown.type) {
+                case HotspotEditorType.GEM:
+                    transform.position = new Vector3(transform.position.x, (-y + 100 * (SurfaceType.IsUpsideDown(surface) ? -1 : 1)));
+                    CreatureShown.surfaces.Clear();
+                    break;
+                default:
+                    transform.position = new Vector3(transform.position.x, -y);
+                    var renderer = GetComponent<SpriteRenderer>();
+                    renderer.flipY = SurfaceType.IsUpsideDown(surface);
+                    CreatureShown.surfaces.SetSurface(surface);
+                    break;
+            }
+        }
+
+        public void SnapToClosest() {
+            string[] surfaces = SurfaceType.ALL;
+            string closestSurface = "none";
+            float closestY = -1;
+            foreach (string surface in surfaces) {
+                var y = segmentEditor.Terrain.GetYAtX((int) transform.position.x, surface);
+                if (y == -1) {
+                    continue;
+                }
+
+                if (closestY != -1) {
+                    if (Mathf.Abs(closestY + transform.position.y) <= Mathf.Abs(y + transform.position.y)) {
+                        continue;
+                    }
+                }
+
+                closestY = y;
+                closestSurface = surface;
+            }
+
+            if (closestY == -1) {
+                return;
+            }
+
+            transform.position = new Vector3(transform.position.x, -closestY);
+            var renderer = GetComponent<SpriteRenderer>();
+            renderer.flipY = SurfaceType.IsUpsideDown(closestSurface);
+            CreatureShown.surfaces.SetSurface(closestSurface);
+        }
+        
+        void OnDrawGizmos()
+        {
+            if (items[0].type == HotspotEditorType.GEM) {
+                SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
+                if (spriteRenderer != null)
+                {
+                    if (group != null && group == "1")
+                    {
+                        spriteRenderer.color = Color.red;
+                    }
+                    else if (group != null && group == "2")
+                    {
+                        spriteRenderer.color = Color.green;
+                    }
+                    else if (group != null && group == "3")
+                    {
+                        spriteRenderer.color = Color.blue;
+                    }
+                    else
+                    {
+                        spriteRenderer.color = Color.white;
+                    }
+                }
+            }
+        }
+    }
+}
