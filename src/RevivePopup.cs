@@ -5,9 +5,7 @@ using Script.Utils;
 using Script.Utils.Ads;
 using Script.Utils.Analytics;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utils;
 
 public class RevivePopup : MonoBehaviour
 {
@@ -46,7 +44,7 @@ public class RevivePopup : MonoBehaviour
 
         Ads.ShowIncentivized(result =>
         {
-            AnalyticsWrapper.ReportWatchedVideo("revive", (result ? WatchStatus.COMPlETED : WatchStatus.CANCELED));
+            AnalyticsWrapper.ReportWatchedVideo("revive", (result ? WatchStatus.Complete : WatchStatus.InComplete));
 
             if (OnRevivePopupComplete != null)
                 OnRevivePopupComplete(result);

@@ -360,7 +360,7 @@ public class RunnerAnimation : MonoBehaviour
             halo.StartShootingAtThings();
         });
         AddResurrectionBlast();
-        controller.SetUpsideDown(isUpsideDown: false);
+        controller.SetUpsideDown(upsideDown: false);
         spine.DORestart();
         spine.state.SetAnimation(0, "resurrected_in", loop: false);
         spine.state.AddAnimation(0, "resurrected_fly", loop: true, num);

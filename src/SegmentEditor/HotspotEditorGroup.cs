@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Script.Data.Structs.LocationSaveLoad;
 using Script.Data.Structs.GameObjects;
 
 namespace SegmentEditor {

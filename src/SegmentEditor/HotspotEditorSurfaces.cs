@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Script.Data.Structs.LocationSaveLoad;
 using System.Linq;
 using Script.Data.Structs.GameObjects;
 

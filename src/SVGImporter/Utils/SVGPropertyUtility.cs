@@ -60,7 +60,7 @@ namespace SVGImporter.Utils
 
             for (int i = 0; i < activeCallDelegates.Length; ++i)
             {
-                if (activeCallDelegates[i] == compare)
+                if (activeCallDelegates[i].Equals(compare))
                     return true;
             }
             return false;
@@ -80,7 +80,7 @@ namespace SVGImporter.Utils
 
             for (int i = 0; i < activeCallDelegates.Length; ++i)
             {
-                if (activeCallDelegates[i] == compare)
+                if (activeCallDelegates[i].Equals(compare))
                     return true;
             }
             return false;
@@ -97,7 +97,7 @@ namespace SVGImporter.Utils
 
             for (int i = 0; i < activeCallDelegates.Length; ++i)
             {
-                if (activeCallDelegates[i] == compare)
+                if (activeCallDelegates[i].Equals(compare))
                     return true;
             }
             return false;
@@ -114,7 +114,7 @@ namespace SVGImporter.Utils
 
             for (int i = 0; i < activeCallDelegates.Length; ++i)
             {
-                if (activeCallDelegates[i] == compare)
+                if (activeCallDelegates[i].Equals(compare))
                     return true;
             }
             return false;
@@ -131,7 +131,7 @@ namespace SVGImporter.Utils
 
             for (int i = 0; i < activeCallDelegates.Length; ++i)
             {
-                if (activeCallDelegates[i] == compare)
+                if (activeCallDelegates[i].Equals(compare))
                     return true;
             }
             return false;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 
 using DarkTonic.MasterAudio;
-using DarkTonic.MasterAudio.Demos;
 using Script.Data.Types;
 using Script.Data;
 using DG.Tweening;

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Script;
 using Script.Data;
-using Script.Data.Configurations;
+using static Script.Data.Configurations;
 using Script.Data.Types;
 using Script.Gui;
 using Script.Logic;

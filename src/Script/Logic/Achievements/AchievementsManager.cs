@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Script.Data;
 using Script.Utils;
-using Utils;
 using UnityEngine;
 
 namespace Script.Logic.Achievements

@@ -1,0 +1,14 @@
+namespace Script.Data.Types
+{
+	public enum EnemyType
+	{
+		GENERAL,
+		FIRE,
+		NORMAL_SURFACE_BEAST_FIRE,
+		NORMAL_SURFACE_BEAST_ICE,
+		ROCKET,
+		JELLY_BEAST,
+		CAGE_BEAST,
+		ELECTRIC_BEAST
+	}
+}

@@ -1,0 +1,11 @@
+namespace Script.Data.Types
+{
+	public enum GameState
+	{
+		Menu,
+		Play,
+		Paused,
+		TutorialPause,
+		Ended
+	}
+}

@@ -1,0 +1,12 @@
+namespace Script.Data.Types
+{
+	public enum PowerupType
+	{
+		NoPowerup,
+		Magnet,
+		PowerSuit,
+		Drone,
+		Platform,
+		ExtraLife
+	}
+}

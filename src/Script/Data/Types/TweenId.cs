@@ -1,0 +1,7 @@
+namespace Script.Data.Types
+{
+	public enum TweenId
+	{
+		GameItems
+	}
+}

@@ -1,0 +1,9 @@
+namespace Script.Logic.items
+{
+	/// <summary>
+	/// A patrol beast that electrocutes the runner.
+	/// </summary>
+	public class ElectricBeast : PatrolBeast
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using DarkTonic.MasterAudio;
+
+namespace Script.Utils
+{
+	public class SoundsManager
+	{
+		public void PlayEffect(string effect)
+		{
+			MasterAudio.PlaySound(effect);
+		}
+	}
+}
