@@ -164,7 +164,7 @@ static class Program
 				else if (toggle != null)
 					Console.WriteLine($"  toggle {path}: {(toggle.isOn ? "on" : "off")}");
 				else if (text != null && text.text != "")
-					Console.WriteLine($"  {path}: {text.text}{(text.color.r == 1 && text.color.g == 0 ? " (red)" : "")}");
+					Console.WriteLine($"  {path}: {text.text}{(text.color.r > 0.9f && text.color.g < 0.5f ? " (red)" : "")}");
 			}
 		}
 		var game = global::Main.CurrentGame;

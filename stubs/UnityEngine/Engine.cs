@@ -140,7 +140,6 @@ namespace UnityEngine
 			}
 			if (b.awoken)
 				Call(b, "OnDestroy");
-			b.awoken = false;
 			StopCoroutines(b);
 		}
 

@@ -81,11 +81,11 @@ namespace UnityEngine
 			foreach (var c in components.ToList())
 				if (c is MonoBehaviour b)
 					Engine.Shutdown(b);
-			transform.SetParent(null, false);
-			owner?.roots.Remove(this);
 			foreach (var c in components)
 				c.destroyed = true;
 			destroyed = true;
+			transform.SetParent(null, false);
+			owner?.roots.Remove(this);
 		}
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

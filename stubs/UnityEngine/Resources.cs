@@ -197,7 +197,7 @@ namespace UnityEngine
 			var obj = new JsonObject();
 			foreach (var pair in Values)
 				obj[pair.Key] = pair.Value?.DeepClone();
-			System.IO.File.WriteAllText(File, obj.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+			System.IO.File.WriteAllText(File, obj.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 	public static class JsonUtility
 	{
 		public static string ToJson(object obj, bool prettyPrint = false) =>
-			Serializer.ToNode(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
+			Serializer.ToNode(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 
 		public static T FromJson<T>(string json) => (T)Serializer.FromNode(JsonNode.Parse(json), typeof(T), null);
 	}

@@ -22,6 +22,7 @@ namespace Script.Gui
         {
             powerupItems = GetComponentsInChildren<PowerupItemPanel>();
             coinsPanel = GetComponentInChildren<CoinsPanel>();
+            extraLifePanel = GetComponentInChildren<PowerupBoosterPanel>();
         }
 
         private void Start()
@@ -31,6 +32,8 @@ namespace Script.Gui
                 ProcessPowerupItem(powerupItem);
             }
             btnPlay.onClick.AddListener(OnPlayClicked);
+            settingsButton.onClick.AddListener(() => Main.GoToSettingsMenu(gameObject));
+            extraLifePanel.GetComponent<Button>().onClick.AddListener(OnExtraLifeClicked);
             coinsPanel.count = Main.playerData.Coins;
             UpdateCoins();
             UpdatePanels();
@@ -68,6 +71,7 @@ namespace Script.Gui
             AnalyticsWrapper.ReportWatchedVideo(powerupItem.powerupType, Main.playerData.Coins);
 
             Main.playerData.Coins -= cost;
+            Main.playerData.Save();
             coinsPanel.count -= cost;
             LocalData.data.totalGemsSpent += cost;
             LocalData.data.totalPowerupsBought += 1;
@@ -87,6 +91,9 @@ namespace Script.Gui
             }
             
             AnalyticsWrapper.ReportWatchedVideo(PowerupType.ExtraLife, Main.playerData.Coins);
+            Main.playerData.Coins -= Configurations.Constants.powerups.extraLife.cost;
+            Main.playerData.ExtraLives++;
+            Main.playerData.Save();
             
             UpdateCoins();
             UpdatePanels();
