@@ -126,19 +126,18 @@ public class DataTests
 		SegmentDataStruct Segment(string id, string terrain) => new SegmentDataStruct { Id = id, TerrainId = terrain };
 		Configurations.Init(new ConfigurationsStruct
 		{
-			Segments = new SegmentConfiguraionStruct { Segments = new[] { Segment("A", "SegmentEasy1"), Segment("B", "SegmentEasy2"), Segment("C", "SegmentEasy1") } },
+			Segments = new SegmentConfiguraionStruct { Segments = new[] { Segment("A", "SegmentEasy1"), Segment("B", "SegmentEasy1") } },
 			Regions = new RegionConfigurationStruct { Regions = new[] { new RegionDataStruct { Themes = new[] { "forest" }, Segments = 10, SegmentDifficultyRatio = new[] { 1 } } } },
 			Constants = Configurations.Constants,
 		});
 		var region = new Region(0);
+		var previous = region.GetNextSegmentData();
 		for (int i = 0; i < 10; i++)
 		{
-			var first = region.GetNextSegmentData();
-			var second = region.GetNextSegmentData();
-			var third = region.GetNextSegmentData();
-			Assert.NotEqual(first.TerrainId, second.TerrainId);
-			Assert.NotNull(third.Id);
-			Assert.NotEqual(second.Id, third.Id);
+			// The only terrain was used by the last pick: the history is cleared and the other segment comes.
+			var next = region.GetNextSegmentData();
+			Assert.Equal(previous.Id == "A" ? "B" : "A", next.Id);
+			previous = next;
 		}
 	}
 }

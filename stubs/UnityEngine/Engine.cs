@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop. The host (examples/Player) and the tests drive it: Step() runs
 // one frame of 1/60 s (Start, trigger contacts, Update, coroutines, Invoke, LateUpdate, destroys);
-// Reset() empties the scene. Messages are called by name as Unity calls them; an exception in one is
+// Reset() destroys the scene, sending no messages. Messages are called by name as Unity calls them; an exception in one is
 // printed and the frame goes on, as in Unity.
 using System;
 using System.Collections;
@@ -27,6 +27,11 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			foreach (var go in AllObjects())
+			{
+				go.components.ForEach(c => c.destroyed = true);
+				go.destroyed = true;
+			}
 			Scene = new Scene();
 			pendingDestroy.Clear();
 			scheduled.Clear();

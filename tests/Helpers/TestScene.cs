@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Script.Data;
 using Script.Data.Structs;
+using Script.Data.Structs.GameObjects;
 using Script.Data.Types;
 using Script.Logic;
 using UnityEngine;
@@ -40,15 +41,23 @@ static class TestScene
 	}
 
 	/// <summary>
-	/// Plays only on the given segments (the transition is kept).
+	/// Plays only on the given segments (and the transition), all of one difficulty, in two short
+	/// regions: forest, then cave.
 	/// </summary>
 	public static void UseSegments(params string[] ids)
 	{
 		Main.IsUseLocalConfig = false;
 		Configurations.Init(new ConfigurationsStruct
 		{
-			Segments = new SegmentConfiguraionStruct { Segments = Configurations.Segments.Where(s => ids.Contains(s.Id) || s.Id == "TransitionSegment").ToArray() },
-			Regions = new RegionConfigurationStruct { Regions = Configurations.Regions },
+			Segments = new SegmentConfiguraionStruct
+			{
+				Segments = Configurations.Segments.Where(s => ids.Contains(s.Id) || s.Id == "TransitionSegment")
+					.Select(s => { if (s.DifficultyLevel > 0) s.DifficultyLevel = 0; return s; }).ToArray()
+			},
+			Regions = new RegionConfigurationStruct
+			{
+				Regions = new[] { "forest", "cave" }.Select(theme => new RegionDataStruct { Themes = new[] { theme }, Segments = 3, SegmentDifficultyRatio = new[] { 1 } }).ToArray()
+			},
 			Constants = Configurations.Constants,
 		});
 	}
@@ -57,6 +66,7 @@ static class TestScene
 	{
 		Click("MainMenu/BtnPlay");
 		Engine.Step(2);
+		Xunit.Assert.Empty(Engine.Exceptions);
 		return Main.CurrentGame.PlayerRunner;
 	}
 
