@@ -114,17 +114,15 @@ static class Program
 
 	static string Plain(string name) => name.EndsWith("(Clone)") ? name.Substring(0, name.Length - 7) : name;
 
+	// A path of object names from a root; "(Clone)" may be left out.
 	static Transform Find(string path)
 	{
-		var parts = path.Split('/', 2);
-		var roots = Roots().Where(r => r.name == parts[0] || Plain(r.name) == parts[0]).OrderBy(r => r.activeSelf ? 0 : 1).ToList();
-		foreach (var root in roots)
-		{
-			var found = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
-			if (found != null)
-				return found;
-		}
-		throw new InvalidOperationException("no object " + path);
+		var parts = path.Split('/');
+		var found = Roots().OrderBy(r => r.activeSelf ? 0 : 1).Select(r => r.transform)
+			.Where(r => Plain(r.name) == parts[0] || r.name == parts[0])
+			.Select(r => parts.Skip(1).Aggregate(r, (t, part) => t?.Cast<Transform>().FirstOrDefault(c => c.name == part || Plain(c.name) == part)))
+			.FirstOrDefault(t => t != null);
+		return found ?? throw new InvalidOperationException("no object " + path);
 	}
 
 	static void Call(Transform target, string methodName, string[] args)
