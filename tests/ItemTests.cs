@@ -56,6 +56,8 @@ public class ItemTests
 		Assert.True(TestScene.StepUntil(() => Main.playerData.CurrentRunLargestCombo > 0, 10));
 		Assert.Equal(300, Main.playerData.CurrentRunLargestCombo);
 		Assert.NotEmpty(TestScene.Find("GameHud").GetComponentsInChildren<ScoreBonusLabel>());
+		Engine.Step(90);
+		Assert.Empty(TestScene.Find("GameHud").GetComponentsInChildren<ScoreBonusLabel>());
 	}
 
 	[Fact]

@@ -88,6 +88,25 @@ static class TestScene
 	public static bool Has(string rootName) => Engine.Roots().Any(r => r.activeInHierarchy && r.name == rootName + "(Clone)");
 
 	/// <summary>
+	/// What the action prints.
+	/// </summary>
+	public static string Output(Action action)
+	{
+		var old = Console.Out;
+		var output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(old);
+		}
+		return output.ToString();
+	}
+
+	/// <summary>
 	/// Steps until the condition holds, at most the given seconds; true when it held.
 	/// </summary>
 	public static bool StepUntil(Func<bool> condition, float seconds = 30)

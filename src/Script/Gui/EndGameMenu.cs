@@ -98,6 +98,7 @@ namespace Script.Gui {
 			btnRestart.onClick.AddListener(OnRestartClicked);
 			btnShare.onClick.AddListener(OnShareScreenPressed);
 			btnLeaderboard.onClick.AddListener(OnLeaderboardClicked);
+			btnSettings.onClick.AddListener(OnSettingsClicked);
 
 		}
 		

@@ -11,5 +11,11 @@ namespace Script.Gui
     {
         public Button btnResume;
         public Button btnRestart;
+
+        private void Awake()
+        {
+            btnResume.onClick.AddListener(Main.ResumeGame);
+            btnRestart.onClick.AddListener(Main.RestartGame);
+        }
     }
 }

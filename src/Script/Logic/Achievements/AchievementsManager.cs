@@ -11,6 +11,10 @@ namespace Script.Logic.Achievements
 
         private Dictionary<string, Achievement> achievementsMap;
 
+        private const string COMPLETED_KEY = "CompletedAchievements";
+
+        private readonly List<string> completedAchievements = new List<string>();
+
         public AchievementsManager()
         {
             achievementValues = new Dictionary<string, float>
@@ -48,6 +52,10 @@ namespace Script.Logic.Achievements
 
         public void SyncAchievements()
         {
+            foreach (var name in completedAchievements)
+            {
+                SocialProvidersWrapper.CompleteAchievement(AchievementsData.GetGoogleId(name));
+            }
         }
 
         public void TestAll()
@@ -137,10 +145,24 @@ namespace Script.Logic.Achievements
 
         void LoadCompletedFromMemory()
         {
+            completedAchievements.AddRange(PlayerPrefs.GetString(COMPLETED_KEY).Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries));
+            foreach (var name in completedAchievements)
+            {
+                achievementsMap.Remove(name);
+            }
         }
 
         void SaveToMemory()
         {
+            foreach (var achievement in achievementsMap.Values)
+            {
+                if (achievement.IsComplete && !completedAchievements.Contains(achievement.Name))
+                {
+                    completedAchievements.Add(achievement.Name);
+                }
+            }
+            PlayerPrefs.SetString(COMPLETED_KEY, string.Join(",", completedAchievements.ToArray()));
+            PlayerPrefs.Save();
         }
 
         bool CheckMaxedPowerup()
