@@ -56,8 +56,10 @@ public class ItemTests
 		Assert.True(TestScene.StepUntil(() => Main.playerData.CurrentRunLargestCombo > 0, 10));
 		Assert.Equal(300, Main.playerData.CurrentRunLargestCombo);
 		Assert.NotEmpty(TestScene.Find("GameHud").GetComponentsInChildren<ScoreBonusLabel>());
+		Main.PauseGame(true, true);
 		Engine.Step(90);
 		Assert.Empty(TestScene.Find("GameHud").GetComponentsInChildren<ScoreBonusLabel>());
+		Assert.Equal(0, ScoreBonusLabel.activeLabels);
 	}
 
 	[Fact]
