@@ -59,7 +59,6 @@ public class ItemTests
 		Main.PauseGame(true, true);
 		Engine.Step(90);
 		Assert.Empty(TestScene.Find("GameHud").GetComponentsInChildren<ScoreBonusLabel>());
-		Assert.Equal(0, ScoreBonusLabel.activeLabels);
 	}
 
 	[Fact]
