@@ -135,7 +135,9 @@ static class Program
 				continue;
 			var values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
 			var result = method.Invoke(component, values);
-			if (result != null)
+			if (result is UnityEngine.Object || result is System.Collections.IEnumerable && !(result is string))
+				Console.WriteLine(string.Join(", ", (result as System.Collections.IEnumerable ?? new[] { result }).Cast<UnityEngine.Object>().Select(o => o.name)));
+			else if (result != null)
 				Console.WriteLine(result is ValueType || result is string ? result.ToString() : JsonUtility.ToJson(result, true));
 			return;
 		}
