@@ -39,7 +39,6 @@ namespace UnityEngine
 			Physics2D.Reset();
 			Exceptions.Clear();
 			Time.time = 0;
-			Time.frameCount = 0;
 			Input.EndFrame();
 		}
 
@@ -54,7 +53,6 @@ namespace UnityEngine
 			DestroyPending();
 			Time.deltaTime = FrameTime;
 			Time.time += FrameTime;
-			Time.frameCount++;
 			var behaviours = Running();
 			foreach (var b in behaviours)
 				if (b.running && !b.started)
@@ -228,6 +226,5 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; } = Engine.FrameTime;
-		public static int frameCount { get; internal set; }
 	}
 }

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, A, X, Z, Escape, Space }
+	public enum KeyCode { None, A, X, Z }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, LinuxEditor, Android, IPhonePlayer, LinuxPlayer }
+	public enum RuntimePlatform { OSXEditor, WindowsEditor, Android }
 
 	public struct Touch
 	{

@@ -35,8 +35,6 @@ namespace UnityEngine
 			return (T)map[component];
 		}
 
-		public static Object Instantiate(Object original) => Instantiate<Object>(original);
-
 		static GameObject CloneTree(GameObject original, Dictionary<Object, Object> map)
 		{
 			map ??= new Dictionary<Object, Object>();

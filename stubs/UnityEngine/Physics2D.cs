@@ -9,7 +9,6 @@ namespace UnityEngine
 
 	public abstract class Collider2D : Behaviour
 	{
-		public bool isTrigger = true;
 		public Vector2 offset;
 		internal Vector3 Center => transform.TransformPoint(offset);
 		internal static Vector2 Vector2Scale(Vector2 v, Vector3 s) => new Vector2(v.x * Mathf.Abs(s.x), v.y * Mathf.Abs(s.y));

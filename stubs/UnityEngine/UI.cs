@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI and UnityEngine.Events: Text, Button, Toggle, Image and the canvas
+// Stand-in for Unity's UnityEngine.UI and UnityEngine.Events: Text, Button, Toggle and the canvas
 // helpers as plain data, with UnityEvent listeners that work.
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -34,13 +34,6 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 		public int fontSize = 14;
 		public Font font = new Font();
-	}
-
-	public class Image : MonoBehaviour
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
-		public float fillAmount = 1;
 	}
 
 	public class Button : MonoBehaviour
