@@ -209,7 +209,7 @@ namespace Script.Logic
 			{
 				Main.midgroundPool.Release(midground.Key, midground.Value);
 			}
-			DestroyImmediate(gameObject);
+			Destroy(gameObject);
 		}
 
 		public Segment GetSegmentAtX(float x)
