@@ -16,13 +16,13 @@ using Xunit;
 public class EditorTests : IDisposable
 {
 	readonly string home = Environment.CurrentDirectory;
+	readonly string project = Path.Combine(Path.GetTempPath(), "runner-tests", Guid.NewGuid().ToString());
 	const string SegmentsFile = "Assets/Resources/config/segments/SegmentsConfigObject";
 	readonly SegmentEditorScript editor;
 
 	public EditorTests()
 	{
 		TestScene.NewProgress();
-		var project = Path.Combine(Path.GetTempPath(), "runner-tests", Guid.NewGuid().ToString());
 		foreach (var file in Directory.GetFiles(Path.Combine(home, "Assets"), "*", SearchOption.AllDirectories))
 		{
 			var copy = Path.Combine(project, Path.GetRelativePath(home, file));
@@ -36,7 +36,11 @@ public class EditorTests : IDisposable
 		editor.LoadJson();
 	}
 
-	public void Dispose() => Environment.CurrentDirectory = home;
+	public void Dispose()
+	{
+		Environment.CurrentDirectory = home;
+		Directory.Delete(project, true);
+	}
 
 	static SegmentConfiguraionStruct Published(string suffix = "") => JsonUtility.FromJson<SegmentConfiguraionStruct>(File.ReadAllText(SegmentsFile + suffix + ".json"));
 
