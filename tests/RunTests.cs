@@ -37,7 +37,9 @@ public class RunTests
 		Assert.Contains("TransitionSegment", passed);
 		Assert.True(passed.Count >= 3);
 		Assert.DoesNotContain("cave", Main.CurrentGame.BackgroundThemes);
-		Assert.True(TestScene.StepUntil(() => Main.CurrentGame.BackgroundThemes.Contains("cave"), 2));
+		var wall = Object.FindObjectOfType<Script.Logic.BetweenWall>();
+		Assert.True(TestScene.StepUntil(() => !wall.enabled, 2));
+		Assert.Contains("cave", Main.CurrentGame.BackgroundThemes);
 		Assert.Equal(Mathf.FloorToInt(Main.playerData.CurrentRunScore).ToString("N0"), TestScene.Text("GameHud/Controller/ScoreText"));
 		Assert.True(Main.playerData.CurrentRunDistance > 30);
 		Assert.StartsWith("Debug Segment: ", TestScene.Text("GameHud/Debug"));

@@ -162,13 +162,13 @@ namespace Script.Logic
 		}
 
 		/// <summary>
-		/// Called by the transition's wall once the camera passes it: what follows is drawn in the new
-		/// region's theme, starting with a background of it at once.
+		/// Called by the transition's wall once the camera passes it: a background of the new region's
+		/// theme starts at the camera's left edge, and what follows is drawn in that theme.
 		/// </summary>
 		public void AddRegionBackground()
 		{
 			backgroundTheme = region.theme;
-			nextBackgroundX = Mathf.Min(nextBackgroundX, mainCamera.RightPosition);
+			nextBackgroundX = CameraLeft;
 			UpdateBackgrounds();
 			var midgroundPool = Main.midgroundPool;
 			if (midgroundPool.theme != backgroundTheme)
