@@ -36,10 +36,11 @@ public class RunTests
 		}, 10));
 		Assert.Contains("TransitionSegment", passed);
 		Assert.True(passed.Count >= 3);
-		Assert.DoesNotContain("cave", Main.CurrentGame.BackgroundThemes);
+		bool Cave() => TestScene.Find("Game").GetComponentsInChildren<SplitHorizontalSprite>().Any(b => b.name == "background_$cave");
+		Assert.False(Cave());
 		var wall = Object.FindObjectOfType<Script.Logic.BetweenWall>();
 		Assert.True(TestScene.StepUntil(() => !wall.enabled, 2));
-		Assert.Contains("cave", Main.CurrentGame.BackgroundThemes);
+		Assert.True(Cave());
 		Assert.Equal(Mathf.FloorToInt(Main.playerData.CurrentRunScore).ToString("N0"), TestScene.Text("GameHud/Controller/ScoreText"));
 		Assert.True(Main.playerData.CurrentRunDistance > 30);
 		Assert.StartsWith("Debug Segment: ", TestScene.Text("GameHud/Debug"));

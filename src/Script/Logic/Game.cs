@@ -46,7 +46,6 @@ namespace Script.Logic
 		public RunnerController PlayerRunner { get; private set; }
 		public float GameTime { get; private set; }
 		public float CameraLeft { get { return mainCamera.LeftPosition; } }
-		public IEnumerable<string> BackgroundThemes { get { return backgrounds.Select(background => background.Key); } }
 
 		private void Awake()
 		{
