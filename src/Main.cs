@@ -28,6 +28,7 @@ public class Main : MonoBehaviour
 
     private static Main instance;
     private static bool isPausePossible;
+    private static bool wasPausePossible;
     private AchievementsManager achievements;
     private GameObject mainMenu;
     private GameHud hud;
@@ -153,11 +154,14 @@ public class Main : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the run. The pause menu opens unless hidden; the game items' tweens pause unless kept.
+    /// Stops the run, and pausing with it until it resumes. The pause menu opens unless hidden; the
+    /// game items' tweens pause unless kept.
     /// </summary>
     public static void PauseGame(bool isHidden, bool isKeepTweens = false)
     {
         State = GameState.Paused;
+        wasPausePossible = IsPausePossible;
+        IsPausePossible = false;
         if (!isKeepTweens)
         {
             DOTween.Pause(TweenId.GameItems);
@@ -176,6 +180,7 @@ public class Main : MonoBehaviour
         }
         DOTween.Play(TweenId.GameItems);
         State = GameState.Play;
+        IsPausePossible = wasPausePossible;
     }
 
     public static void RestartGame()

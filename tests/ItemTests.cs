@@ -28,9 +28,9 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void EachHotspotOfTheFirstSegmentBecomesAnItem()
+	public void EachHotspotOfTheNextSegmentBecomesAnItem()
 	{
-		var segment = Main.CurrentGame.GetSegmentAtX(float.MaxValue);
+		var segment = Main.CurrentGame.GetSegmentAtX(Main.CurrentGame.GetCurrentSegment().EndX);
 		var hotspots = segment.data.HotSpots.ToList();
 		if (segment.selectedVariantIndex >= 0)
 			hotspots.AddRange(segment.data.Variants[segment.selectedVariantIndex].hotspots);

@@ -120,14 +120,17 @@ public class MenuTests
 	{
 		Play();
 		var runner = Main.CurrentGame.PlayerRunner;
+		var pauseButton = TestScene.Find("GameHud/Controller/PauseButton").GetComponent<UnityEngine.UI.Button>();
 		TestScene.Click("GameHud/Controller/PauseButton");
 		Assert.Equal(GameState.Paused, Main.State);
+		Assert.False(pauseButton.enabled);
 		var x = runner.transform.position.x;
 		Engine.Step(30);
 		Assert.Equal(x, runner.transform.position.x);
 
 		TestScene.Click("PauseGameMenu/BtnResume");
 		Assert.False(TestScene.Has("PauseGameMenu"));
+		Assert.True(pauseButton.enabled);
 		Engine.Step(30);
 		Assert.True(runner.transform.position.x > x);
 

@@ -11,7 +11,7 @@ public class PowerupTests
 	RunnerController runner;
 
 	// Without the pickups on the way, no other power-up takes over.
-	void Run(int extraLives = 0)
+	void Run(int extraLives = 0, params string[] segments)
 	{
 		TestScene.NewProgress();
 		TestScene.SaveCoins(0);
@@ -19,7 +19,7 @@ public class PowerupTests
 		saved.ExtraLives = extraLives;
 		saved.Save();
 		TestScene.Start();
-		TestScene.UseSegments("SegmentEasy1", "SegmentEasy3");
+		TestScene.UseSegments(segments.Length > 0 ? segments : new[] { "SegmentEasy1", "SegmentEasy3" });
 		Configurations.Init(new ConfigurationsStruct
 		{
 			Segments = new SegmentConfiguraionStruct { Segments = Configurations.Segments.Select(s => { s.HotSpots = s.HotSpots.Where(h => h.GameObjects[0].Type != "POWERUP").ToArray(); return s; }).ToArray() },
@@ -57,14 +57,16 @@ public class PowerupTests
 	[Fact]
 	public void ThePlatformRidesFastClearsItsEndAndLands()
 	{
-		Run();
-		var atTheEnd = Spawn(PrefabManager.GameItems.Jelly, X + Configurations.Constants.powerups.platform.speed * 5);
+		Run(0, "SegmentMedium1", "SegmentMedium2");
+		// Enemies everywhere, which the rider passes in god mode.
+		var end = X + Configurations.Constants.powerups.platform.speed * 5;
+		runner.isGodMode = true;
 		runner.powerupController.ActivatePowerup(PowerupType.Platform);
-		Assert.False(atTheEnd.gameObject.activeSelf);
 		Engine.Step(30);
 		Assert.Equal(Configurations.Constants.powerups.platform.speed, runner.speed);
 		Assert.True(TestScene.StepUntil(() => Main.State == GameState.Paused, 6));
 		Assert.Equal(PowerupType.NoPowerup, runner.powerupController.activePowerup);
+		Assert.DoesNotContain(Main.CurrentGame.itemPool.All.OfType<Enemy>(), e => e.gameObject.activeSelf && e.isAlive && Mathf.Abs(e.transform.position.x - end) < 300);
 		Assert.True(TestScene.StepUntil(() => Main.State == GameState.Play, 2));
 		Assert.Equal(Configurations.Constants.runXSpeed, runner.speed);
 	}

@@ -41,8 +41,8 @@ static class TestScene
 	}
 
 	/// <summary>
-	/// Plays only on the given segments (and the transition), all of one difficulty, in two short
-	/// regions: forest, then cave.
+	/// Plays only on the given segments (and the transition), all of one difficulty, in short
+	/// regions: forest, cave, then forest again.
 	/// </summary>
 	public static void UseSegments(params string[] ids)
 	{
@@ -56,7 +56,7 @@ static class TestScene
 			},
 			Regions = new RegionConfigurationStruct
 			{
-				Regions = new[] { "forest", "cave" }.Select(theme => new RegionDataStruct { Themes = new[] { theme }, Segments = 3, SegmentDifficultyRatio = new[] { 1 } }).ToArray()
+				Regions = new[] { "forest", "cave", "forest" }.Select(theme => new RegionDataStruct { Themes = new[] { theme }, Segments = 3, SegmentDifficultyRatio = new[] { 1 } }).ToArray()
 			},
 			Constants = Configurations.Constants,
 		});

@@ -91,13 +91,21 @@ namespace Script.Logic
 			playerData.TotalDistance += run;
 			GameHud.SetScore(playerData.CurrentRunScore);
 
-			while (nextSegmentX < mainCamera.RightPosition + BUILD_AHEAD)
-			{
-				AddSegment();
-			}
+			LayUpTo(mainCamera.RightPosition + BUILD_AHEAD);
 			segments.RemoveAll(segment => segment.EndX < CameraLeft - REMOVE_BEHIND);
 			UpdateBackgrounds();
 			ShowUnlockedPowerup();
+		}
+
+		/// <summary>
+		/// Lays segments until the run reaches past x.
+		/// </summary>
+		private void LayUpTo(float x)
+		{
+			while (nextSegmentX <= x)
+			{
+				AddSegment();
+			}
 		}
 
 		private void AddSegment(int avoidHoleInX = -1)
@@ -119,9 +127,9 @@ namespace Script.Logic
 			segment.view.transform.SetParent(transform);
 			segment.view.transform.position = new Vector3(nextSegmentX, 0, 0);
 			segment.view.SetWallActive(true);
-			segment.SpawnItems(itemPool);
 			segments.Add(segment);
 			nextSegmentX = segment.EndX;
+			segment.SpawnItems(itemPool);
 
 			var midgroundPool = Main.midgroundPool;
 			if (midgroundPool.names.Length > 0)
@@ -161,12 +169,12 @@ namespace Script.Logic
 		}
 
 		/// <summary>
-		/// Called by the transition's wall once the camera passes it: a background of the new region's
-		/// theme starts at the camera's left edge, and what follows is drawn in that theme.
+		/// Called by the transition's wall once the camera passes it: a background of the theme of the
+		/// region the runner is in starts at the camera's left edge, and what follows is drawn in it.
 		/// </summary>
 		public void AddRegionBackground()
 		{
-			backgroundTheme = region.theme;
+			backgroundTheme = PlayerRunner.currentRegion.theme;
 			nextBackgroundX = CameraLeft;
 			UpdateBackgrounds();
 			var midgroundPool = Main.midgroundPool;
@@ -213,6 +221,7 @@ namespace Script.Logic
 
 		public Segment GetSegmentAtX(float x)
 		{
+			LayUpTo(x);
 			return segments.LastOrDefault(segment => segment.x <= x) ?? segments.FirstOrDefault();
 		}
 
@@ -293,10 +302,11 @@ namespace Script.Logic
 		}
 
 		/// <summary>
-		/// Takes away the living enemies around x.
+		/// Takes away the living enemies around x, laying the run up to there first.
 		/// </summary>
 		public void RemoveEnemiesAt(float x)
 		{
+			LayUpTo(x + ENEMY_CLEAR_RANGE);
 			foreach (var enemy in itemPool.All.OfType<Enemy>().Where(e => e.gameObject.activeSelf && e.isAlive && Mathf.Abs(e.transform.position.x - x) < ENEMY_CLEAR_RANGE).ToList())
 			{
 				enemy.Dispose();
