@@ -192,6 +192,7 @@ public class Main : MonoBehaviour
                 Destroy(menu.gameObject);
             }
         }
+        ScoreBonusLabel.activeLabels = 0;
         DOTween.Kill(TweenId.GameItems);
         CurrentGame.Release();
         StartEscapeSequence();

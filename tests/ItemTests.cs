@@ -2,6 +2,7 @@ using System.Linq;
 using Script.Data;
 using Script.Data.Structs;
 using Script.Data.Types;
+using Script.Gui;
 using Script.Logic;
 using Script.View;
 using UnityEngine;
@@ -81,6 +82,17 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void ARestartLeavesNoLabelOrWarningOfTheOldRun()
+	{
+		Spawn(PrefabManager.GameItems.Rocket, runner.transform.position.x + 2000, 0, "bottom");
+		Assert.True(TestScene.StepUntil(() => ScoreBonusLabel.activeLabels > 0 && Camera.main.transform.Cast<Transform>().Any(t => t.gameObject.activeSelf), 3));
+		TestScene.Click("GameHud/Controller/PauseButton");
+		TestScene.Click("PauseGameMenu/BtnRestart");
+		Assert.Equal(0, ScoreBonusLabel.activeLabels);
+		Assert.DoesNotContain(Camera.main.transform.Cast<Transform>(), t => t.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void AJellyCapturesTheRunner()
 	{
 		var killed = false;
@@ -104,8 +116,11 @@ public class ItemTests
 		var near = (Enemy)Spawn(PrefabManager.GameItems.BurnSurfaceBeast, x + 100, 864, "bottom");
 		var far = (Enemy)Spawn(PrefabManager.GameItems.FreezeSurfaceBeast, x + 2000, 160, "top");
 		var killed = (Enemy)Spawn(PrefabManager.GameItems.Fire, x + 500, 864, "bottom");
+		int Labels() => TestScene.Find("GameHud").GetComponentsInChildren<FadingText>().Length;
+		var labels = Labels();
 		killed.Kill();
 		killed.Kill();
+		Assert.Equal(labels + 1, Labels());
 		Assert.Equal(1, Main.playerData.CurrentRunKills);
 		Assert.Equal(1, Main.playerData.CurrentRunKillStreak);
 		Assert.False(killed.gameObject.activeSelf);

@@ -134,6 +134,7 @@ public class PowerupTests
 		var killed = false;
 		runner.killed += (r, e) => killed = true;
 		Assert.True(TestScene.StepUntil(() => !runner.IsAlive, 1));
+		var diedAt = X;
 		Assert.True(TestScene.StepUntil(() => runner.IsAlive, 2));
 		Assert.False(runner.powerupController.isExtraLife);
 		Assert.True(TestScene.StepUntil(() => !killer.isAlive, 2));
@@ -141,6 +142,7 @@ public class PowerupTests
 		Assert.Equal(Main.CurrentGame.GetMiddleAt(runner.transform.position), runner.transform.position.y, 0);
 
 		Assert.True(TestScene.StepUntil(() => runner.transform.position.y == -864 && !runner.isFalling && runner.speed == Configurations.Constants.runXSpeed, 10));
+		Assert.True(X > diedAt + 1000);
 		var x = X;
 		Engine.Step(30);
 		Assert.True(X > x);

@@ -72,7 +72,6 @@ namespace Script.Logic
 			data.CurrentRunScore += points;
 			MasterAudio.PlaySound(SoundType.BeastDeath);
 			GameHud.ShowOnScreenTextAt(points, transform.position, Color.red);
-			GameHud.PunchOnScreenText();
 			Dispose();
 		}
 

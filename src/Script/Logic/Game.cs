@@ -200,10 +200,15 @@ namespace Script.Logic
 		}
 
 		/// <summary>
-		/// Gives the pooled views back to their pools and removes the run.
+		/// Gives the pooled views back to their pools and removes the run, with what its items put
+		/// under the camera (the rockets' warnings).
 		/// </summary>
 		public void Release()
 		{
+			foreach (Transform child in mainCamera.transform)
+			{
+				Destroy(child.gameObject);
+			}
 			foreach (var segment in segments)
 			{
 				Main.terrainViewPool.Release(segment.view);

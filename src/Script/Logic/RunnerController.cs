@@ -69,6 +69,7 @@ namespace Script.Logic
 		private float normalSpeed;
 		private Game game;
 		private Tween dashTween;
+		private Tween deathSpeedTween;
 		private bool temp;
 
 		public float TargetSpeed
@@ -306,7 +307,7 @@ namespace Script.Logic
 			}
 			Main.IsPausePossible = powerupController.isExtraLife;
 			DOTween.defaultEaseType = Ease.OutExpo;
-			DOVirtual.Float(speed, 0, timeTillResponse, x => speed = x).SetId(TweenId.GameItems);
+			deathSpeedTween = DOVirtual.Float(speed, 0, timeTillResponse, x => speed = x).SetId(TweenId.GameItems);
 			DOVirtual.DelayedCall(TIME_TILL_RESPONSE_AFTER_DEATH, () =>
 			{
 				if (powerupController.isExtraLife)
@@ -348,6 +349,8 @@ namespace Script.Logic
 
 		public void Revive()
 		{
+			if (deathSpeedTween != null)
+				deathSpeedTween.Kill();
 			Main.IsPausePossible = true;
 			FindObjectOfType<MainCameraController>().target = this;
 			powerupController.DeactivateExtraLife();
