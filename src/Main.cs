@@ -150,6 +150,7 @@ public class Main : MonoBehaviour
         {
             var popup = instance.ratePopup = PrefabManager.InstantiatePrefab<RatePopup>(PrefabManager.GUI.RatePopup);
             popup.closeButton.onClick.AddListener(() => Destroy(popup.gameObject));
+            popup.rateButton.onClick.AddListener(LocalData.SaveData);
         }
     }
 

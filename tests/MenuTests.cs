@@ -175,6 +175,7 @@ public class MenuTests
 		Die();
 		Assert.Contains("OpenURL market://", TestScene.Output(() => TestScene.Click("RatePopup/RateButton")));
 		Assert.False(TestScene.Has("RatePopup"));
+		LocalData.LoadData();
 		Assert.True(LocalData.data.didRateGame);
 
 		TestScene.Click("EndGameMenu/Background/BtnPlayAgain");

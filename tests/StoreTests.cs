@@ -22,7 +22,7 @@ public class StoreTests
 	[Fact]
 	public void TooFewGemsHighlightTheCoinsAndBuyNothing()
 	{
-		TestScene.SaveCoins(50);
+		TestScene.SaveCoins(50, 350);
 		TestScene.Start();
 		TestScene.Click("MainMenu/Powerups/Magnet");
 		Assert.Equal(0, LocalData.GetPowerupLevel(PowerupType.Magnet));
@@ -32,10 +32,14 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void EnoughGemsUpgradeAndSaveTheRest()
+	public void EnoughGemsUpgradeAnUnlockedPowerupAndSaveTheRest()
 	{
-		TestScene.SaveCoins(400);
+		TestScene.SaveCoins(400, 350);
 		TestScene.Start();
+		Assert.Equal("Unlocks in 250m", TestScene.Text("MainMenu/Powerups/Drone/Locked"));
+		TestScene.Click("MainMenu/Powerups/Drone");
+		Assert.Equal(0, LocalData.GetPowerupLevel(PowerupType.Drone));
+		Assert.Equal("400", TestScene.Text("MainMenu/PanelCoins/TextCoins"));
 		TestScene.Click("MainMenu/Powerups/Magnet");
 		TestScene.Click("MainMenu/Powerups/Magnet");
 		Assert.Equal("Level 2/3", TestScene.Text("MainMenu/Powerups/Magnet/Level"));
@@ -44,6 +48,8 @@ public class StoreTests
 		Assert.Equal(50, PlayerData.Load().Coins);
 		LocalData.LoadData();
 		Assert.Equal(2, LocalData.GetPowerupLevel(PowerupType.Magnet));
+		Assert.Equal(350, LocalData.data.totalGemsSpent);
+		Assert.Equal(2, LocalData.data.totalPowerupsBought);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the ad service wrapper: an ad plays at once and is reported watched to the end, unless
-// viewerSkips says the viewer skips it; interstitials are always available.
+// viewerSkips says the viewer skips it (set by the environment variable RUNNER_ADS_VIEWER_SKIPS=1);
+// interstitials are always available.
 using System;
 using UnityEngine;
 
@@ -9,7 +10,7 @@ namespace Script.Utils.Ads
 
 	public static class Ads
 	{
-		public static bool viewerSkips;
+		public static bool viewerSkips = Environment.GetEnvironmentVariable("RUNNER_ADS_VIEWER_SKIPS") == "1";
 
 		public static bool IsIncentivizedAvailable() => true;
 		public static bool IsInterstitialAvailable() => true;

@@ -25,10 +25,11 @@ static class TestScene
 		LocalData.LoadData();
 	}
 
-	public static void SaveCoins(int coins)
+	public static void SaveCoins(int coins, float totalDistance = 0)
 	{
 		var data = PlayerData.Load();
 		data.Coins = coins;
+		data.TotalDistance = totalDistance;
 		data.Save();
 	}
 

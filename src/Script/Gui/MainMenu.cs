@@ -59,6 +59,7 @@ namespace Script.Gui
         {
             var powerupLevel = LocalData.GetPowerupLevel(powerupItem.powerupType);
             if (powerupLevel >= 3) return;
+            if (!LocalData.GetAvailableInStore(powerupItem.powerupType)) return;
 
             var cost = Configurations.GetPowerupCost(powerupItem.powerupType);
             if (coinsPanel.count < cost)
@@ -67,14 +68,14 @@ namespace Script.Gui
                 return;
             }
             
+            LocalData.data.totalGemsSpent += cost;
+            LocalData.data.totalPowerupsBought += 1;
             LocalData.UpgradePowerup(powerupItem.powerupType);
             AnalyticsWrapper.ReportWatchedVideo(powerupItem.powerupType, Main.playerData.Coins);
 
             Main.playerData.Coins -= cost;
             Main.playerData.Save();
             coinsPanel.count -= cost;
-            LocalData.data.totalGemsSpent += cost;
-            LocalData.data.totalPowerupsBought += 1;
             
             UpdateCoins();
             UpdatePanels();
