@@ -104,7 +104,8 @@ public class EditorTests : IDisposable
 		variant.name = "test";
 		variant.isTest = true;
 		variant.AddHotspot(HotspotEditorType.FIRE_BEAST);
-		variant.coinsBatch = new SegmentEditorSingle.CoinsBatch { amount = 2, distanceX = 50 };
+		variant.coinsBatch.amount = 2;
+		variant.coinsBatch.distanceX = 50;
 		variant.AddCoinBatch();
 
 		var data = segment.GetData();

@@ -182,7 +182,8 @@ static class Program
 
 	static void Tree(Transform t, string indent)
 	{
-		var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+		var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform))
+			.Select(c => c is MeshFilter { mesh: not null } filter ? $"MeshFilter: mesh {filter.mesh.name} {filter.mesh.bounds.size.x}x{filter.mesh.bounds.size.y}" : c.GetType().Name));
 		Console.WriteLine($"{indent}{t.name}{(t.gameObject.activeSelf ? "" : " (inactive)")} {t.localPosition}{(components == "" ? "" : " [" + components + "]")}");
 		foreach (Transform child in t)
 			Tree(child, indent + "  ");

@@ -60,6 +60,7 @@ namespace UnityEngine
 				return rect;
 			}
 			var c = (Component)Activator.CreateInstance(type, true);
+			Serializer.CreateEmpty(c);
 			Attach(c);
 			if (c is MonoBehaviour b)
 				Engine.SyncOne(b);

@@ -1,6 +1,6 @@
 // Stand-in for Unity's serializer as the project meets it: the fields Unity serializes (public or
-// [SerializeField], of serializable types), JsonUtility over those fields on System.Text.Json, and the
-// field copy that Instantiate and the prefab loader share.
+// [SerializeField], of serializable types), JsonUtility over those fields on System.Text.Json, the
+// field copy that Instantiate and the prefab loader share, and the instances AddComponent gives them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,6 +105,14 @@ namespace UnityEngine
 				if (obj.TryGetPropertyValue(f.Name, out var value))
 					f.SetValue(instance, FromNode(value, f.FieldType, resolve));
 			return instance;
+		}
+
+		// Unity gives each serialized field of a [Serializable] class type an instance of its own.
+		internal static void CreateEmpty(object instance)
+		{
+			foreach (var f in Fields(instance.GetType()))
+				if (!f.FieldType.IsValueType && f.FieldType != typeof(string) && !IsList(f.FieldType) && !typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(instance) == null)
+					f.SetValue(instance, Activator.CreateInstance(f.FieldType, true));
 		}
 
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
