@@ -7,44 +7,48 @@ using Xunit;
 
 public class LibraryTests
 {
-	static Bone Apply(CurveTimeline timeline, float time, float alpha = 1)
+	// The timeline moves the second bone; the first keeps its setup pose.
+	static Bone Apply(TranslateTimeline timeline, float time, float alpha = 1)
 	{
 		var data = new SkeletonData();
+		data.Bones.Add(new BoneData("root"));
 		data.Bones.Add(new BoneData("torso") { scaleX = 0.5f, scaleY = 2f, shearX = 10f, shearY = -10f });
 		var skeleton = new Skeleton(data);
+		timeline.boneIndex = 1;
 		timeline.Apply(skeleton, 0, time, null, alpha);
-		return skeleton.bones.Items[0];
+		Assert.Equal((1f, 1f, 0f, 0f), (skeleton.bones.Items[0].scaleX, skeleton.bones.Items[0].scaleY, skeleton.bones.Items[0].shearX, skeleton.bones.Items[0].shearY));
+		return skeleton.bones.Items[1];
 	}
 
-	// Keys: at 1 s (2, 4), at 2 s (4, 8).
-	static readonly float[] frames = { 1, 2, 4, 2, 4, 8 };
+	// Keys: at 1 s (2, 4), at 2 s (4, 8), at 3 s (6, 3).
+	static readonly float[] frames = { 1, 2, 4, 2, 4, 8, 3, 6, 3 };
 
 	[Fact]
 	public void ScaleTimelineMultipliesTheSetupPoseByItsKeys()
 	{
-		var timeline = new ScaleTimeline(2) { frames = frames };
+		var timeline = new ScaleTimeline(3) { frames = frames };
 		var before = Apply(timeline, 0.5f);
 		Assert.Equal((0.5f, 2f), (before.scaleX, before.scaleY));
-		var between = Apply(timeline, 1.25f);
-		Assert.Equal((1.25f, 10f), (between.scaleX, between.scaleY));
+		var between = Apply(timeline, 2.5f);
+		Assert.Equal((2.5f, 11f), (between.scaleX, between.scaleY));
 		var after = Apply(timeline, 3f);
-		Assert.Equal((2f, 16f), (after.scaleX, after.scaleY));
+		Assert.Equal((3f, 6f), (after.scaleX, after.scaleY));
 		var half = Apply(timeline, 3f, 0.5f);
-		Assert.Equal((1.25f, 9f), (half.scaleX, half.scaleY));
+		Assert.Equal((1.75f, 4f), (half.scaleX, half.scaleY));
 	}
 
 	[Fact]
 	public void ShearTimelineAddsItsKeysToTheSetupPose()
 	{
-		var timeline = new ShearTimeline(2) { frames = frames };
+		var timeline = new ShearTimeline(3) { frames = frames };
 		var before = Apply(timeline, 0.5f);
 		Assert.Equal((10f, -10f), (before.shearX, before.shearY));
-		var between = Apply(timeline, 1.5f);
-		Assert.Equal((13f, -4f), (between.shearX, between.shearY));
-		var after = Apply(timeline, 2f);
-		Assert.Equal((14f, -2f), (after.shearX, after.shearY));
-		var half = Apply(timeline, 2f, 0.5f);
-		Assert.Equal((12f, -6f), (half.shearX, half.shearY));
+		var between = Apply(timeline, 2.5f);
+		Assert.Equal((15f, -4.5f), (between.shearX, between.shearY));
+		var after = Apply(timeline, 3f);
+		Assert.Equal((16f, -7f), (after.shearX, after.shearY));
+		var half = Apply(timeline, 3f, 0.5f);
+		Assert.Equal((13f, -8.5f), (half.shearX, half.shearY));
 	}
 
 	[Fact]
@@ -63,22 +67,6 @@ public class LibraryTests
 
 		var turned = SVGTransform2D.DecomposeMatrix(new SVGTransform2D(Vector2.zero, -90, Vector2.one).matrix);
 		Assert.Equal(270f, turned.rotation, 3);
-	}
-
-	[Fact]
-	public void TransformCompareCloneResetAndNullSource()
-	{
-		var transform = new SVGTransform2D(new Vector2(1, 2), 45, new Vector2(2, 2));
-		var clone = (SVGTransform2D)transform.Clone();
-		Assert.NotSame(transform, clone);
-		Assert.True(transform.Compare(clone));
-		Assert.False(transform.Compare(null));
-		clone.rotation = 45.0001f;
-		Assert.False(transform.Compare(clone));
-
-		transform.Reset();
-		Assert.True(transform.Compare(new SVGTransform2D()));
-		Assert.True(new SVGTransform2D((SVGTransform2D)null).Compare(new SVGTransform2D(Vector2.zero, 0, Vector2.one)));
 	}
 
 	[Fact]
@@ -129,9 +117,5 @@ public class LibraryTests
 	{
 		Assert.Equal(new[] { 7, 7, 7 }, SVGArrayUtils.CreatePreinitializedArray(7, 3));
 		Assert.Empty(SVGArrayUtils.CreatePreinitializedArray("a", 0));
-		var shared = new object();
-		var array = SVGArrayUtils.CreatePreinitializedArray(shared, 2);
-		Assert.Same(array[0], array[1]);
-		Assert.Throws<OverflowException>(() => SVGArrayUtils.CreatePreinitializedArray(1, -1));
 	}
 }

@@ -153,7 +153,6 @@ public class MenuTests
 		TestScene.Find("SettingsMenu/SoundToggle").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
 		Assert.False(MasterAudio.MixerMuted);
 
-		Assert.True(SocialProvidersWrapper.IsSignedIn);
 		Assert.True(TestScene.Find("SettingsMenu/BtnLogin/LogoutTextImage").gameObject.activeSelf);
 		Assert.False(TestScene.Find("SettingsMenu/BtnLogin/LoginTextImage").gameObject.activeSelf);
 

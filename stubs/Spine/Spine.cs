@@ -1,7 +1,6 @@
 // Stand-in for the Spine runtime types that src/Spine derives from and uses (timelines, the frame
-// search, skeletons and bones), and for Spine.Unity.SkeletonAnimation: an AnimationState that keeps the
-// animations set on each track and a skeleton whose bones are named in the prefab.
-using System.Collections.Generic;
+// search, skeletons and bones), and for Spine.Unity.SkeletonAnimation: an AnimationState that takes the
+// animations set on its tracks (nothing here plays them) and a skeleton whose bones are named in the prefab.
 using System.Linq;
 
 namespace Spine
@@ -101,18 +100,11 @@ namespace Spine.Unity
 {
 	public class AnimationState
 	{
-		public readonly Dictionary<int, List<string>> tracks = new Dictionary<int, List<string>>();
+		public void SetAnimation(int trackIndex, string animationName, bool loop) { }
 
-		public void SetAnimation(int trackIndex, string animationName, bool loop) => tracks[trackIndex] = new List<string> { animationName };
+		public void AddAnimation(int trackIndex, string animationName, bool loop, float delay) { }
 
-		public void AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-		{
-			if (!tracks.ContainsKey(trackIndex))
-				tracks[trackIndex] = new List<string>();
-			tracks[trackIndex].Add(animationName);
-		}
-
-		public void ClearTracks() => tracks.Clear();
+		public void ClearTracks() { }
 	}
 
 	public class SkeletonAnimation : UnityEngine.MonoBehaviour

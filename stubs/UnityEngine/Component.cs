@@ -42,7 +42,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 		public void Invoke(string methodName, float time) => Engine.Schedule(time, () => { if (this != null) Engine.Call(this, methodName); });
 		public static void print(object message) => Debug.Log(message);
 	}
