@@ -54,6 +54,7 @@ public class ScoreBonusLabel : MonoBehaviour
         {
             activeLabels = 0;
         }
+        DOTween.Kill(transform);
         PrefabManager.ReleasePrefab(PrefabManager.GUI.ScoreBonusLabel, this);
     }
 }

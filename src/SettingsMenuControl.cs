@@ -58,6 +58,7 @@ public class SettingsMenuControl : MonoBehaviour
 
     public void OnLoginResult(bool result)
     {
+        SocialProvidersWrapper.onLogin -= OnLoginResult;
         if (result)
         {
             loginButtonControl.SetLoginVisibility(false);

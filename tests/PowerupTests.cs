@@ -69,6 +69,8 @@ public class PowerupTests
 		Assert.DoesNotContain(Main.CurrentGame.itemPool.All.OfType<Enemy>(), e => e.gameObject.activeSelf && e.isAlive && Mathf.Abs(e.transform.position.x - end) < 300);
 		Assert.True(TestScene.StepUntil(() => Main.State == GameState.Play, 2));
 		Assert.Equal(Configurations.Constants.runXSpeed, runner.speed);
+		var board = Object.FindObjectOfType<Script.Logic.powerups.HoverBoardController>().gameObject;
+		Assert.True(TestScene.StepUntil(() => board == null, 6));
 	}
 
 	[Fact]

@@ -115,4 +115,29 @@ public class RunTests
 		Assert.Equal(Main.playerData.CurrentRunGems, saved.Coins);
 		Assert.True(saved.TotalDistance > 0);
 	}
+
+	[Fact]
+	public void APoolTakesBackAViewReleasedByItsName()
+	{
+		TestScene.Start();
+		var background = Main.backgroundPool.Get("forest");
+		Main.backgroundPool.Release(background);
+		Assert.Same(background, Main.backgroundPool.Get("forest"));
+		var key = Main.midgroundPool.names[0];
+		var midground = Main.midgroundPool.Get(key);
+		Main.midgroundPool.Release(midground);
+		Assert.Same(midground, Main.midgroundPool.Get(key));
+	}
+
+	[Fact]
+	public void AShakeSwingsAroundWhereItRests()
+	{
+		var shake = new GameObject("Shaken").AddComponent<Shake>();
+		shake.transform.localPosition = new Vector3(10, 0, 0);
+		shake.oscillatorX.amplitude = 5;
+		Engine.Step(15);
+		Assert.Equal(15f, shake.transform.localPosition.x, 2);
+		Engine.Step(15);
+		Assert.Equal(10f, shake.transform.localPosition.x, 2);
+	}
 }

@@ -16,6 +16,7 @@ namespace Script.Data
 		public float TotalDistance;
 		public int TotalJumps;
 		public int TotalDeaths;
+		public int TotalGemsCollected;
 
 		[System.NonSerialized] public int Jumps;
 		[System.NonSerialized] public float CurrentRunDistance;

@@ -109,7 +109,8 @@ namespace Script.Gui {
 			DOTween.To (() => scoreCounter, x => scoreCounter = x, Mathf.FloorToInt (Main.playerData.CurrentRunScore), 0.4f)
 					.SetEase (Ease.OutSine)
 					.OnUpdate (UpdaterScorePanel)
-					.SetDelay (.1f);
+					.SetDelay (.1f)
+					.SetId (this);
 						
 			textEnemiesKilled.text = Main.playerData.CurrentRunKills.ToString();
 			textEnemiesPassedStreak.text = Main.playerData.CurrentRunKillStreak.ToString();
@@ -231,7 +232,7 @@ namespace Script.Gui {
 		}
 		
 		void OnDestroy() {
-			DOTween.Kill(scoreCounter);
+			DOTween.Kill(this);
 		}	
 	}
 }

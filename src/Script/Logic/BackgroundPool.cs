@@ -27,7 +27,7 @@ namespace Script.Logic
 
 		public void Release(SplitHorizontalSprite view)
 		{
-			Release(view.name, view);
+			Release(view.name.Replace("background_$", ""), view);
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace Script.Logic
 		private const float RANGE_STEP = 10f;
 
 		public float GameHeight = 1024f;
-		public float gravity = 60f;
+		public float gravity = 3600f;
 		public float escapeDuration = 1f;
 		public float runnerStartX = 200f;
 		public float startTime;

@@ -78,6 +78,7 @@ namespace Script.Logic
 			var data = Main.playerData;
 			data.CurrentRunGems++;
 			data.CurrentRunGemsCollected++;
+			data.TotalGemsCollected++;
 			data.CurrentRunScore += points;
 			MasterAudio.PlaySound(SoundType.Gem);
 			GameHud.ShowOnScreenTextAt(points, transform.position, Color.yellow);

@@ -42,7 +42,7 @@ namespace Script.Logic
 
 		public void Release(MidgroundItemView view)
 		{
-			Release(view.name, view);
+			Release(view.name.Replace("(Clone)", ""), view);
 		}
 	}
 }

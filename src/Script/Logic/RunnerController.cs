@@ -367,7 +367,7 @@ namespace Script.Logic
 		private string CheckLanding()
 		{
 			float pos = transform.position.x;
-			Vector3 futurePosition = transform.position + velocity;
+			Vector3 futurePosition = transform.position + velocity * Time.deltaTime;
 
 			bool landing = false;
 			string surface = (isUpsideDown) ? "bottom_middle" : "top_middle";
@@ -591,7 +591,7 @@ namespace Script.Logic
 
 		private void UpdateYPosition()
 		{
-			transform.position += velocity;
+			transform.position += velocity * Time.deltaTime;
 		}
 
 		private void Fall()

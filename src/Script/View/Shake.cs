@@ -10,15 +10,16 @@ namespace Script.View
         public Oscillator oscillatorY;
         public Oscillator oscillatorZ;
         float current;
+        Vector3 offset;
 
         void Update()
         {
             current += Time.deltaTime;
-            var shake = transform.localPosition;
-            shake.x += oscillatorX.GetValue(current);
-            shake.y += oscillatorY.GetValue(current);
-            shake.z += oscillatorZ.GetValue(current);
-            transform.localPosition = shake;
+            var shake = transform.localPosition - offset;
+            offset.x = oscillatorX.GetValue(current);
+            offset.y = oscillatorY.GetValue(current);
+            offset.z = oscillatorZ.GetValue(current);
+            transform.localPosition = shake + offset;
         }
     }
 }

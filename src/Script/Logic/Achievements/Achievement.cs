@@ -178,7 +178,7 @@ namespace Script.Logic.Achievements
 
         public static string GetGoogleId(string name) 
         {
-            string result = "<GOOGLE_PLAY_ACHIEVEMENT_ID_TOTAL_DISTANCE>";
+            string result = string.Empty;
             if (googleIdsMap.ContainsKey(name))
             {
                 googleIdsMap.TryGetValue(name, out result);

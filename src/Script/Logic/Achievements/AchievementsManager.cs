@@ -99,7 +99,7 @@ namespace Script.Logic.Achievements
             
             AddBiggerComparisonAchievement(AchievementsData.ACHIEVEMENT_GEMS_COLLECTED, 
                                            Main.playerData, 
-                                          "CurrentRunGemsCollected");
+                                          "TotalGemsCollected");
 
             AddBiggerComparisonAchievement(AchievementsData.ACHIEVEMENT_SINGLE_RUN_COMBO,
                                            Main.playerData,

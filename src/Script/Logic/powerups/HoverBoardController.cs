@@ -31,7 +31,7 @@ namespace Script.Logic.powerups
 			var cameraWidth = camera.orthographicSize * camera.aspect + 1000;
 			if (transform.position.x - (Camera.main.transform.position.x - cameraWidth) < 0)
 			{
-				Destroy(this);
+				Destroy(gameObject);
 			}
 
 		}
