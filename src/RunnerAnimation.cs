@@ -107,11 +107,11 @@ public class RunnerAnimation : MonoBehaviour
         if (powerupController.activePowerup != PowerupType.Platform)
         {
             spine.state.SetAnimation(0, animationPrefix + "run", loop: true);
-            GameObject gameObject = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Core.LandingEffect);
-            gameObject.transform.SetParent(controller.transform);
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localScale = Vector3.one;
-            gameObject.transform.SetParent(base.transform.root, worldPositionStays: true);
+            GameObject landingEffect = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Core.LandingEffect);
+            landingEffect.transform.SetParent(controller.transform);
+            landingEffect.transform.localPosition = Vector3.zero;
+            landingEffect.transform.localScale = Vector3.one;
+            landingEffect.transform.SetParent(base.transform.root, worldPositionStays: true);
             MasterAudio.PlaySound("land");
         }
     }
@@ -290,8 +290,8 @@ public class RunnerAnimation : MonoBehaviour
     {
         deathContainer = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.TallezoDeaths.DeathBurn);
         deathContainer.transform.SetParent(base.transform);
-        float x = 67f;
-        deathContainer.transform.localPosition = new Vector3(0f, x, 0f);
+        float deathY = 67f;
+        deathContainer.transform.localPosition = new Vector3(0f, deathY, 0f);
         Bounce(deathContainer.transform);
         MasterAudio.PlaySound("death_by_fire");
     }
@@ -299,9 +299,9 @@ public class RunnerAnimation : MonoBehaviour
     private void FreezeDeath()
     {
         deathContainer = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.TallezoDeaths.DeathFreeze);
-        float x = 67f;
+        float deathY = 67f;
         deathContainer.transform.SetParent(base.transform);
-        deathContainer.transform.localPosition = new Vector3(0f, x, 0f);
+        deathContainer.transform.localPosition = new Vector3(0f, deathY, 0f);
         Bounce(deathContainer.transform);
         MasterAudio.PlaySound("death_by_ice");
     }
@@ -335,18 +335,18 @@ public class RunnerAnimation : MonoBehaviour
 
     private void Bounce(Transform imageTransform)
     {
-        float num = 100f;
+        float bounceHeight = 100f;
         Sequence sequence = DOTween.Sequence();
-        sequence.Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y + num, 0.2f).SetEase(Ease.OutCirc)).Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y, 0.2f).SetEase(Ease.InCirc)).Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y + num / 2f, 0.2f).SetEase(Ease.OutCirc))
+        sequence.Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y + bounceHeight, 0.2f).SetEase(Ease.OutCirc)).Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y, 0.2f).SetEase(Ease.InCirc)).Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y + bounceHeight / 2f, 0.2f).SetEase(Ease.OutCirc))
             .Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y, 0.2f).SetEase(Ease.InCirc))
-            .Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y + num / 4f, 0.2f).SetEase(Ease.OutCirc))
+            .Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y + bounceHeight / 4f, 0.2f).SetEase(Ease.OutCirc))
             .Append(imageTransform.DOLocalMoveY(imageTransform.localPosition.y, 0.2f).SetEase(Ease.InCirc));
         sequence.SetId(TweenId.GameItems);
     }
 
     public void PlayRevive(Action callback)
     {
-        float num = 1.367f;
+        float reviveInDuration = 1.367f;
         float middleAt = controller.GetMiddleAt(controller.transform.position);
         if (deathContainer != null)
         {
@@ -355,7 +355,7 @@ public class RunnerAnimation : MonoBehaviour
         dashView.gameObject.SetActive(true);
         RessurectionHalo halo = AddHalo();
         spine.transform.gameObject.SetActive(true);
-        controller.transform.transform.DOMoveY(middleAt, 1f).OnComplete(delegate
+        controller.transform.DOMoveY(middleAt, 1f).OnComplete(delegate
         {
             halo.StartShootingAtThings();
         });
@@ -363,8 +363,8 @@ public class RunnerAnimation : MonoBehaviour
         controller.SetUpsideDown(upsideDown: false);
         spine.DORestart();
         spine.state.SetAnimation(0, "resurrected_in", loop: false);
-        spine.state.AddAnimation(0, "resurrected_fly", loop: true, num);
-        DOVirtual.DelayedCall(num, delegate
+        spine.state.AddAnimation(0, "resurrected_fly", loop: true, reviveInDuration);
+        DOVirtual.DelayedCall(reviveInDuration, delegate
         {
             callback();
         });
@@ -392,20 +392,19 @@ public class RunnerAnimation : MonoBehaviour
 
     public void PlayReviveEnd(Action callback)
     {
-        float num = 1f;
-        float num2 = 0.8f;
-        float num3 = 1.167f;
-        float num4 = controller.GetLandingPosition("bottom");
-        float landingPosition = controller.GetLandingPosition("top_middle");
-        num4 = ((!(landingPosition == -1f)) ? landingPosition : controller.GetLandingPosition("bottom"));
+        float landingDuration = 1f;
+        float blastDelay = 0.8f;
+        float reviveOutDuration = 1.167f;
+        float landingPosition = controller.GetLandingPosition(SurfaceType.TOP_MIDDLE);
+        float landingY = landingPosition != -1f ? landingPosition : controller.GetLandingPosition(SurfaceType.BOTTOM);
         Main.PauseGame(true, true);
         spine.DORestart();
-        controller.transform.transform.DOMoveY(0f - num4, num);
-        DOVirtual.DelayedCall(num2, AddResurrectionBlast);
-        controller.SetPath("bottom");
+        controller.transform.DOMoveY(-landingY, landingDuration);
+        DOVirtual.DelayedCall(blastDelay, AddResurrectionBlast);
+        controller.SetPath(SurfaceType.BOTTOM);
         spine.state.SetAnimation(0, "resurrected_out", loop: false);
-        spine.state.AddAnimation(0, "run", loop: true, num3);
-        DOVirtual.DelayedCall(num3, delegate
+        spine.state.AddAnimation(0, "run", loop: true, reviveOutDuration);
+        DOVirtual.DelayedCall(reviveOutDuration, delegate
         {
             Main.ResumeGame();
             callback();
@@ -424,18 +423,18 @@ public class RunnerAnimation : MonoBehaviour
 
     private void RemoveHalo()
     {
-        Transform transform = base.transform.Find(HALO_TRANSFORM_NAME);
-        if (transform != null)
+        Transform halo = transform.Find(HALO_TRANSFORM_NAME);
+        if (halo != null)
         {
-            Destroy(transform.gameObject);
+            Destroy(halo.gameObject);
         }
     }
 
     public void AddResurrectionBlast()
     {
-        GameObject gameObject = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Powerups.ResurrectionBlast);
-        gameObject.transform.position = controller.transform.position;
-        gameObject.transform.localScale = new Vector3(1f, controller.isUpsideDown ? (-1) : 1, 1f);
+        GameObject blast = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Powerups.ResurrectionBlast);
+        blast.transform.position = controller.transform.position;
+        blast.transform.localScale = new Vector3(1f, controller.isUpsideDown ? (-1) : 1, 1f);
     }
 
     public void ResetTorsoBone()
@@ -446,30 +445,28 @@ public class RunnerAnimation : MonoBehaviour
     private void ThrowStuff(ThrowSprites thrower)
     {
         thrower.isFlipY = controller.isUpsideDown;
-        thrower.gravityScale = Mathf.Abs(thrower.gravityScale) * (float)(controller.isUpsideDown ? (-1) : 1);
-        SpriteRenderer[] array = thrower.Fire();
-        Transform transform = new GameObject("MechParts").transform;
-        transform.SetParent(Camera.main.transform, worldPositionStays: true);
-        Destroy(transform.gameObject, 3f);
-        SpriteRenderer[] array2 = array;
-        foreach (SpriteRenderer spriteRenderer in array2)
+        thrower.gravityScale = Mathf.Abs(thrower.gravityScale) * (controller.isUpsideDown ? -1 : 1);
+        SpriteRenderer[] parts = thrower.Fire();
+        Transform partsContainer = new GameObject("MechParts").transform;
+        partsContainer.SetParent(Camera.main.transform, worldPositionStays: true);
+        Destroy(partsContainer.gameObject, 3f);
+        foreach (SpriteRenderer spriteRenderer in parts)
         {
-            spriteRenderer.transform.SetParent(transform);
+            spriteRenderer.transform.SetParent(partsContainer);
         }
     }
 
     public void OnPowerupDeactivation()
     {
-        GameObject gameObject = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Powerups.PowerupFxEnd);
-        gameObject.transform.SetParent(base.transform);
-        gameObject.transform.localPosition = Vector3.zero;
+        GameObject fxEnd = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Powerups.PowerupFxEnd);
+        fxEnd.transform.SetParent(base.transform);
+        fxEnd.transform.localPosition = Vector3.zero;
     }
 
     private void PrefabsInstantiation()
     {
-        GameObject gameObject;
-        List<GameObject> list = new List<GameObject>();
-        List<object> list2 = new List<object>
+        List<GameObject> instances = new List<GameObject>();
+        List<object> prefabs = new List<object>
         {
             PrefabManager.Core.LandingEffect,
             PrefabManager.Powerups.Platform,
@@ -482,13 +479,13 @@ public class RunnerAnimation : MonoBehaviour
             PrefabManager.Powerups.ResurrectionHalo,
             PrefabManager.Powerups.ResurrectionBlast
         };
-        foreach (object item in list2)
+        foreach (object prefab in prefabs)
         {
-            gameObject = PrefabManager.InstantiatePrefab<GameObject>(item);
-            gameObject.transform.localScale = Vector3.zero;
-            list.Add(gameObject);
+            GameObject instance = PrefabManager.InstantiatePrefab<GameObject>(prefab);
+            instance.transform.localScale = Vector3.zero;
+            instances.Add(instance);
         }
-        StartCoroutine(DelyaedObjectsDestruction(list, 0.5f));
+        StartCoroutine(DelyaedObjectsDestruction(instances, 0.5f));
     }
     private IEnumerator<WaitForSeconds> DelyaedObjectsDestruction(List<GameObject> gameObjectsToDestroy, float delayTime)
     {

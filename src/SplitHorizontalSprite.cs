@@ -17,11 +17,11 @@ public class SplitHorizontalSprite : MonoBehaviour
 
     private void LateUpdate()
     {
-        float x = base.transform.position.x;
-        float x2 = Camera.main.transform.position.x;
+        float x = transform.position.x;
+        float cameraX = Camera.main.transform.position.x;
         foreach (var item in renderers)
         {
-            item.enabled = (Math.Abs((double)(x - x2)) < 3000.0);
+            item.enabled = Math.Abs(x - cameraX) < RENDER_THRESHOLD;
             x += item.bounds.size.x;
         }
     }
@@ -30,26 +30,25 @@ public class SplitHorizontalSprite : MonoBehaviour
     {
         totalWidth = 0f;
         renderers = new List<SpriteRenderer>();
-        float num = 0f;
-        string[] array = imagePaths;
-        foreach (string text in array)
+        float x = 0f;
+        foreach (string imagePath in imagePaths)
         {
-            Sprite sprite = Resources.Load<Sprite>(text);
+            Sprite sprite = Resources.Load<Sprite>(imagePath);
             if (sprite == null)
             {
-                Debug.Log("Could not find " + text);
+                Debug.Log("Could not find " + imagePath);
                 break;
             }
-            GameObject gameObject = new GameObject();
-            gameObject.name = $"part_{text}";
-            SpriteRenderer spriteRenderer = gameObject.AddComponent<SpriteRenderer>();
+            GameObject part = new GameObject();
+            part.name = $"part_{imagePath}";
+            SpriteRenderer spriteRenderer = part.AddComponent<SpriteRenderer>();
             spriteRenderer.sprite = sprite;
             spriteRenderer.sortingLayerName = sortingLayer;
-            gameObject.transform.parent = base.transform;
-            gameObject.transform.localPosition = Vector3.right * num;
-            num += spriteRenderer.bounds.size.x;
+            part.transform.parent = transform;
+            part.transform.localPosition = Vector3.right * x;
+            x += spriteRenderer.bounds.size.x;
             renderers.Add(spriteRenderer);
         }
-        totalWidth = num;
+        totalWidth = x;
     }
 }

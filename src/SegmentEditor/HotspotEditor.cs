@@ -28,11 +28,11 @@ namespace SegmentEditor {
 
             if (CreatureShown.type == HotspotEditorType.ROCKET) {
                 Gizmos.color = Color.yellow;
-                float x = transform.position.x - 3800;
-                Gizmos.DrawLine(new Vector3(x, 0, 0), new Vector3(x, -1024, 0));
+                float warningX = transform.position.x - 3800;
+                Gizmos.DrawLine(new Vector3(warningX, 0, 0), new Vector3(warningX, -1024, 0));
                 Gizmos.color = Color.red;
-                float x2 = transform.position.x - 1800;
-                Gizmos.DrawLine(new Vector3(x2, 0, 0), new Vector3(x2, -1024, 0));
+                float launchX = transform.position.x - 1800;
+                Gizmos.DrawLine(new Vector3(launchX, 0, 0), new Vector3(launchX, -1024, 0));
                 return;
             }
 
@@ -58,19 +58,18 @@ namespace SegmentEditor {
                 surfaces.Add("bottom_middle");
             }
 
-            float x3 = transform.position.x;
-            if (x3 > segmentEditor.Terrain.width || x3 < 0) {
+            float x = transform.position.x;
+            if (x > segmentEditor.Terrain.width || x < 0) {
                 return;
             }
 
             Gizmos.color = Color.green;
-            float x4 = transform.position.x;
             foreach (string surface in surfaces) {
-                float y = segmentEditor.Terrain.GetYAtX((int) x4, surface);
+                float y = segmentEditor.Terrain.GetYAtX((int) x, surface);
                 if (y == -1) {
                     return;
                 }
-                Gizmos.DrawSphere(new Vector3(x4, -y, 0), 10f);
+                Gizmos.DrawSphere(new Vector3(x, -y, 0), 10f);
             }
         }
 
@@ -91,7 +90,7 @@ namespace SegmentEditor {
 
         public override void SetData(HotSpotStruct hotspotData) {
             name = hotspotData.Id == string.Empty || hotspotData.Id == null ? "0" : hotspotData.Id;
-            transform.position = new Vector3((float) hotspotData.X, (float) (-hotspotData.Y), 0f);
+            transform.position = new Vector3(hotspotData.X, -hotspotData.Y, 0f);
             percentage = hotspotData.Percentage;
             items = hotspotData.GameObjects.Select(item => {
                 return new HotspotEditorGameItem() {
@@ -113,7 +112,7 @@ namespace SegmentEditor {
 
         public void PrintPosition() {
             var x = (int) transform.position.x;
-            var dataStr = new[] {
+            var surfaceYs = new[] {
                 segmentEditor.Terrain.GetYAtX(x, "top"),
                 segmentEditor.Terrain.GetYAtX(x, "bottom"),
                 segmentEditor.Terrain.GetYAtX(x, "top_middle"),
@@ -121,10 +120,10 @@ namespace SegmentEditor {
             };
             Debug.Log(string.Format("x={0}, y={5}, top={1}, bottom={2}, middleTop={3}, middleBottom={4}", 
                 x, 
-                dataStr[0],
-                dataStr[1],
-                dataStr[2],
-                dataStr[3],
+                surfaceYs[0],
+                surfaceYs[1],
+                surfaceYs[2],
+                surfaceYs[3],
                 -transform.position.y
             ));
         }

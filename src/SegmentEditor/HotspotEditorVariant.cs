@@ -25,10 +25,10 @@ namespace SegmentEditor {
 
         public List<HotspotEditor> AddCoinBatch() {
             SegmentEditorSingle segment = GetComponentInParent<SegmentEditorSingle>();
-            var tmp = segment.coinsBatch;
+            var segmentCoinsBatch = segment.coinsBatch;
             segment.coinsBatch = coinsBatch;
             var coins = segment.AddCoinBatch();
-            segment.coinsBatch = tmp;
+            segment.coinsBatch = segmentCoinsBatch;
             coins.ForEach(coin => coin.transform.SetParent(transform, true));
             return coins;
         }

@@ -109,7 +109,7 @@ namespace SVGImporter.Rendering
         public object Clone()
         {
             
-            return new SVGTransform2D(_position, _rotation, _scale); ;
+            return new SVGTransform2D(_position, _rotation, _scale);
         }
 
         public void SetTransform(SVGTransform2D transform)

@@ -156,14 +156,14 @@ namespace Script.Data
 			};
 
 			foreach (var kv in allobjects) {			
-				var tmp = new List<GameObject>();
+				var items = new List<GameObject>();
 				
 				for (int i = 0; i < kv.Value; i++) {
 					var prefab = GetPrefab(kv.Key);
-					tmp.Add(prefab);
+					items.Add(prefab);
 				}
 				
-				foreach (var o in tmp) {
+				foreach (var o in items) {
 					ReleasePrefab(kv.Key, o);
 				}
 			}

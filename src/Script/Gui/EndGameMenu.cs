@@ -135,7 +135,7 @@ namespace Script.Gui {
 
 			leftPanel.gameObject.SetActive(notInRunEndScreen);
 			rightPanel.gameObject.SetActive(notInRunEndScreen);
-			btnWatchAd.gameObject.gameObject.SetActive(!notInRunEndScreen);
+			btnWatchAd.gameObject.SetActive(!notInRunEndScreen);
 			extraLives.gameObject.SetActive(extraLivesActive);
 			doubleGems.gameObject.SetActive(doubleGemActive);
 		}
@@ -211,7 +211,7 @@ namespace Script.Gui {
 		    int totalLength = 0;
 		    char[] currentChars = textToCalculate.text.ToCharArray();
 			currentFont.RequestCharactersInTexture(textToCalculate.text);
-		    int sizeMultiplier = Mathf.CeilToInt((float) textToCalculate.fontSize / (float) currentFont.fontSize);
+		    int sizeMultiplier = Mathf.CeilToInt((float) textToCalculate.fontSize / currentFont.fontSize);
 		    foreach (char c in currentChars)
 		    {
 			    currentFont.GetCharacterInfo(c, out currentCharacter);

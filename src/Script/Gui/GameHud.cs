@@ -83,27 +83,26 @@ namespace Script.Gui
 
 		public static void ShowEpicLabelTextAt(Vector3 worldPosition, int epicLevel = 1)
 		{
-			var obj = PrefabManager.InstantiatePrefab<EpicSuccessLabel>(PrefabManager.GUI.EpicSuccessLabel);
+			var label = PrefabManager.InstantiatePrefab<EpicSuccessLabel>(PrefabManager.GUI.EpicSuccessLabel);
 			var position = ConvertToCanvasSpace(worldPosition);
 			
-			obj.transform.SetParent(instance.transform);
-			obj.transform.localPosition = position;
+			label.transform.SetParent(instance.transform);
+			label.transform.localPosition = position;
 			
-			var script = obj.GetComponent<EpicSuccessLabel>();
-			script.Init(epicLevel - 1);
+			label.Init(epicLevel - 1);
 		}
 
 		public static void ShowScoreBonusLabel(string text)
 		{
-			var scene = PrefabManager.GetPrefab<ScoreBonusLabel>(PrefabManager.GUI.ScoreBonusLabel);
+			var label = PrefabManager.GetPrefab<ScoreBonusLabel>(PrefabManager.GUI.ScoreBonusLabel);
 			var worldPosition = Main.CurrentGame.PlayerRunner.textPosition.position;
 			worldPosition.y += ScoreBonusLabel.activeLabels * 60;
 			
 			var position = ConvertToCanvasSpace(worldPosition);
 			
-			scene.transform.SetParent(instance.transform);
-			scene.transform.localPosition = position;
-			scene.Animate(text);
+			label.transform.SetParent(instance.transform);
+			label.transform.localPosition = position;
+			label.Animate(text);
 		}
 
 		public static void SetPowerup(PowerupType powerupType, bool isActive)

@@ -111,8 +111,8 @@ namespace Script.Logic
 
 		public void Recall() {
 			foreach (var p in pools) {
-				foreach (var action in p.Value.GetActive()) {
-					Release(p.Key, action);
+				foreach (var item in p.Value.GetActive()) {
+					Release(p.Key, item);
 				}
 			}
 		}

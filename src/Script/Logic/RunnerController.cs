@@ -64,13 +64,13 @@ namespace Script.Logic
 		private float targetSpeed;
 		private Collider2D boxCollider;
 		public Transform textPosition;
-		private float lastDashTime = -2147483648f;
+		private float lastDashTime = int.MinValue;
 		private float currentDashTime;
 		private float normalSpeed;
 		private Game game;
 		private Tween dashTween;
 		private Tween deathSpeedTween;
-		private bool temp;
+		private bool isSuitToggledOff;
 
 		public float TargetSpeed
 		{
@@ -209,7 +209,7 @@ namespace Script.Logic
 				isJumpedThroughDash = true;
 			}
 
-			lastDashTime = -2147483648;
+			lastDashTime = int.MinValue;
 			isFalling = true;
 			isUpsideDown = !isUpsideDown;
 			velocity = new Vector3(0, jumpSpeed * (isUpsideDown ? 1 : -1), 0);
@@ -502,8 +502,8 @@ namespace Script.Logic
 		private void PositionRunnerInCenter()
 		{
 			Vector3 pos = transform.position;
-			Vector3 one = new Vector3(200, 0, 0);
-			float targetHeight = GetMiddleAt(transform.position + one);
+			Vector3 lookAhead = new Vector3(200, 0, 0);
+			float targetHeight = GetMiddleAt(transform.position + lookAhead);
 
 			pos.y = targetHeight;
 
@@ -672,11 +672,11 @@ namespace Script.Logic
 
 		public void ToggleSuit()
 		{
-			if (temp)
+			if (isSuitToggledOff)
 				powerupController.ActivatePowerup(PowerupType.PowerSuit);
 			else
 				powerupController.DeactivatePowerup(PowerupType.PowerSuit);
-			temp = !temp;
+			isSuitToggledOff = !isSuitToggledOff;
 		}
 	}
 

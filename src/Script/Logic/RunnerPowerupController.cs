@@ -104,8 +104,7 @@ namespace Script.Logic
         private void ActivateDrone()
         {
             drone = PrefabManager.InstantiatePrefab<DroneController>(PrefabManager.Powerups.Drone);
-            var droneController = drone.GetComponent<DroneController>();
-            droneController.SetFollowTarget(controller);
+            drone.SetFollowTarget(controller);
         }
 
         private void DeactivateDrone()

@@ -88,12 +88,7 @@ namespace Script.SegmentEditor
                 DifficultyLevel = difficultyLevel,
                 IsRocketable = isRocketable,
                 Couples = couples,
-                HotSpots = GetAllTransformHotspots(transform).Select(hotspot =>
-                {
-                    HotSpotStruct hotSpotGameObject = hotspot.GetData();
-
-                    return hotSpotGameObject;
-                }).ToArray(),
+                HotSpots = GetAllTransformHotspots(transform).Select(hotspot => hotspot.GetData()).ToArray(),
                 Variants = GetAllVariantHotspots()
             };
         }

@@ -42,7 +42,7 @@ namespace Script.View {
         }
 
         public SpriteRenderer[] Fire() {
-            Vector3 dir = ((transform.rotation*direction));
+            Vector3 dir = transform.rotation*direction;
             dir = dir.normalized;
             dir.x *= isFlipX ? -1 : 1;
             dir.y *= isFlipY ? -1 : 1;

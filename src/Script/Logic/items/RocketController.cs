@@ -114,21 +114,21 @@ namespace Script.Logic.items
 
 		private void SetRocketYPosition()
 		{
-			Vector3 r = transform.position;
+			Vector3 position = transform.position;
 			float y = surface.y <= 0 ? CalculatePointOfEntry() : surface.y;
-			transform.position = new Vector3(r.x, -y, r.z);
+			transform.position = new Vector3(position.x, -y, position.z);
 		}
 
 		private float CalculatePointOfEntry()
 		{
 			string path = string.IsNullOrEmpty(surface.path) ? CalculatePathOfEntry() : surface.path;
-			Vector3 r = transform.position;
+			Vector3 position = transform.position;
 			float y = 0;
 			switch (path)
 			{
 				case "top":
 				case "bottom_middle":
-					y = Main.CurrentGame.GetMaxRange(r.x - launchDistance, r.x, path);
+					y = Main.CurrentGame.GetMaxRange(position.x - launchDistance, position.x, path);
 					if (y == -1) {
 						y = Main.CurrentGame.GameHeight / 2;
 					} else {
@@ -137,7 +137,7 @@ namespace Script.Logic.items
 					break;
 				case "bottom":
 				case "top_middle":
-					y = Main.CurrentGame.GetMinRange(r.x - launchDistance, r.x, path);
+					y = Main.CurrentGame.GetMinRange(position.x - launchDistance, position.x, path);
 					if (y == -1) {
 						y = Main.CurrentGame.GameHeight / 2;
 					} else {
