@@ -63,7 +63,7 @@ public class DroneController : MonoBehaviour {
 		GuidedProjectile projectileController = projectile.GetComponent<GuidedProjectile>();
 		projectileController.SetTarget(target);
 		projectileController.hitCallback = onMissileHit;
-		DarkTonic.MasterAudio.MasterAudio.PlaySound("drone_shoot");
+		DarkTonic.MasterAudio.MasterAudio.PlaySound(Script.Data.Types.SoundType.DroneShoot);
 	}
 
 	void onMissileHit(Transform hitTransform) {

@@ -1,6 +1,7 @@
 using System;
 using DarkTonic.MasterAudio;
 using Script.Data;
+using Script.Data.Types;
 using Script.Utils;
 using Script.Utils.Ads;
 using Script.Utils.Analytics;
@@ -39,7 +40,7 @@ public class RevivePopup : MonoBehaviour
     public void OnWatchClicked()
     {
         RemoveListeners();
-        MasterAudio.PlaySound("button_click");
+        MasterAudio.PlaySound(SoundType.Button);
         countdownEnabled = false;
 
         Ads.ShowIncentivized(result =>
@@ -70,7 +71,7 @@ public class RevivePopup : MonoBehaviour
     private void OnClose()
     {
         RemoveListeners();
-        MasterAudio.PlaySound("button_click");
+        MasterAudio.PlaySound(SoundType.Button);
         Destroy(gameObject);
 
         if (OnRevivePopupComplete != null)

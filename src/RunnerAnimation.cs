@@ -98,7 +98,7 @@ public class RunnerAnimation : MonoBehaviour
         if (powerupController.activePowerup != PowerupType.Platform)
         {
             spine.state.SetAnimation(0, animationPrefix + "jump", loop: false);
-            MasterAudio.PlaySound("jump");
+            MasterAudio.PlaySound(SoundType.Jump);
         }
     }
 
@@ -112,7 +112,7 @@ public class RunnerAnimation : MonoBehaviour
             landingEffect.transform.localPosition = Vector3.zero;
             landingEffect.transform.localScale = Vector3.one;
             landingEffect.transform.SetParent(base.transform.root, worldPositionStays: true);
-            MasterAudio.PlaySound("land");
+            MasterAudio.PlaySound(SoundType.Land);
         }
     }
 
@@ -128,9 +128,9 @@ public class RunnerAnimation : MonoBehaviour
         }
         spine.state.SetAnimation(0, animationPrefix + "dash_in", loop: true);
         StopDashLift();
-        Main.soundsManager.PlayEffect("dash");
+        Main.soundsManager.PlayEffect(SoundType.Dash);
         dashCoroutine = StartCoroutine(DashLift(isUp: true));
-        MasterAudio.PlaySound("dash");
+        MasterAudio.PlaySound(SoundType.Dash);
     }
 
     public void PlayDashEnd()
@@ -247,7 +247,7 @@ public class RunnerAnimation : MonoBehaviour
 
     public void PlayDeathByPit()
     {
-        Main.soundsManager.PlayEffect("death_by_falling");
+        Main.soundsManager.PlayEffect(SoundType.DeathByFalling);
     }
 
     public void PlayDeath(Enemy causeOfDeath)
@@ -293,7 +293,7 @@ public class RunnerAnimation : MonoBehaviour
         float deathY = 67f;
         deathContainer.transform.localPosition = new Vector3(0f, deathY, 0f);
         Bounce(deathContainer.transform);
-        MasterAudio.PlaySound("death_by_fire");
+        MasterAudio.PlaySound(SoundType.DeathByFire);
     }
 
     private void FreezeDeath()
@@ -303,21 +303,21 @@ public class RunnerAnimation : MonoBehaviour
         deathContainer.transform.SetParent(base.transform);
         deathContainer.transform.localPosition = new Vector3(0f, deathY, 0f);
         Bounce(deathContainer.transform);
-        MasterAudio.PlaySound("death_by_ice");
+        MasterAudio.PlaySound(SoundType.DeathByIce);
     }
 
     private void JellyDeath(Enemy jelly)
     {
         JellyBeast item = jelly.GetComponent<JellyBeast>();
         item.SwallowTallezo();
-        MasterAudio.PlaySound("death_by_jelly");
+        MasterAudio.PlaySound(SoundType.DeathByJelly);
     }
 
     private void RocketDeath(Enemy enemy)
     {
         RocketController item = enemy.GetComponent<RocketController>();
         item.SwallowTallezo();
-        MasterAudio.PlaySound("death_by_rocket");
+        MasterAudio.PlaySound(SoundType.DeathByRocket);
     }
 
     private void ElectricDeath(Enemy beast)
@@ -330,7 +330,7 @@ public class RunnerAnimation : MonoBehaviour
     {
         CageBeast cageBeast = beast.GetComponent<CageBeast>();
         cageBeast.SwallowTallezo();
-        MasterAudio.PlaySound("death_by_cage");
+        MasterAudio.PlaySound(SoundType.DeathByCage);
     }
 
     private void Bounce(Transform imageTransform)

@@ -2,6 +2,7 @@ using DG.Tweening;
 using DarkTonic.MasterAudio;
 using DG.Tweening.Core;
 using Script.Data;
+using Script.Data.Types;
 using Script.Utils;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,7 +19,7 @@ public class ScoreBonusLabel : MonoBehaviour
     {
         Canvas canvas = GetComponentInParent<Canvas>();
         canvas.worldCamera = Camera.main;
-        canvas.sortingLayerName = "GUI";
+        canvas.sortingLayerName = SortingLayerType.GUI;
         canvas.sortingOrder = 1;
     }
 

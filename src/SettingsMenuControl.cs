@@ -1,3 +1,4 @@
+using Script.Data.Types;
 using Script.Utils;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -29,7 +30,7 @@ public class SettingsMenuControl : MonoBehaviour
     {
         if(onClose != null)
         {
-            MasterAudio.PlaySound("button_click");
+            MasterAudio.PlaySound(SoundType.Button);
             onClose();
         }
 
@@ -37,7 +38,7 @@ public class SettingsMenuControl : MonoBehaviour
 
     private void OnLoginClick()
     {
-        MasterAudio.PlaySound("button_click");
+        MasterAudio.PlaySound(SoundType.Button);
         if (SocialProvidersWrapper.IsSignedIn)
         {
             loginButtonControl.SetLoginVisibility(false);
@@ -53,7 +54,7 @@ public class SettingsMenuControl : MonoBehaviour
     {
         MasterAudio.MixerMuted = !soundOnToggled;
         MasterAudio.PlaylistsMuted = !soundOnToggled;
-        MasterAudio.PlaySound("button_click");
+        MasterAudio.PlaySound(SoundType.Button);
     }
 
     public void OnLoginResult(bool result)

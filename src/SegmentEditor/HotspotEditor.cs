@@ -43,19 +43,19 @@ namespace SegmentEditor {
 
 
             if (CreatureShown.surfaces.isTop) {
-                surfaces.Add("top");
+                surfaces.Add(SurfaceType.TOP);
             }
 
             if (CreatureShown.surfaces.isBottom) {
-                surfaces.Add("bottom");
+                surfaces.Add(SurfaceType.BOTTOM);
             }
 
             if (CreatureShown.surfaces.isTopMiddle) {
-                surfaces.Add("top_middle");
+                surfaces.Add(SurfaceType.TOP_MIDDLE);
             }
 
             if (CreatureShown.surfaces.isBottomMiddle) {
-                surfaces.Add("bottom_middle");
+                surfaces.Add(SurfaceType.BOTTOM_MIDDLE);
             }
 
             float x = transform.position.x;
@@ -113,10 +113,10 @@ namespace SegmentEditor {
         public void PrintPosition() {
             var x = (int) transform.position.x;
             var surfaceYs = new[] {
-                segmentEditor.Terrain.GetYAtX(x, "top"),
-                segmentEditor.Terrain.GetYAtX(x, "bottom"),
-                segmentEditor.Terrain.GetYAtX(x, "top_middle"),
-                segmentEditor.Terrain.GetYAtX(x, "bottom_middle")
+                segmentEditor.Terrain.GetYAtX(x, SurfaceType.TOP),
+                segmentEditor.Terrain.GetYAtX(x, SurfaceType.BOTTOM),
+                segmentEditor.Terrain.GetYAtX(x, SurfaceType.TOP_MIDDLE),
+                segmentEditor.Terrain.GetYAtX(x, SurfaceType.BOTTOM_MIDDLE)
             };
             Debug.Log(string.Format("x={0}, y={5}, top={1}, bottom={2}, middleTop={3}, middleBottom={4}", 
                 x, 
@@ -156,7 +156,7 @@ namespace SegmentEditor {
 
         public void SnapToClosest() {
             string[] surfaces = SurfaceType.ALL;
-            string closestSurface = "none";
+            string closestSurface = SurfaceType.NONE;
             float closestY = -1;
             foreach (string surface in surfaces) {
                 var y = segmentEditor.Terrain.GetYAtX((int) transform.position.x, surface);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using Script.Data.Structs.GameObjects;
+using Script.Data.Types;
 
 namespace SegmentEditor {
     [System.Serializable]
@@ -19,16 +20,16 @@ namespace SegmentEditor {
         public HotspotEditorSurfaces(string[] data) {
             Clear();
             foreach (var surface in data) {
-                if (surface == "top") {
+                if (surface == SurfaceType.TOP) {
                     isTop = true;
                 }
-                if (surface == "bottom") {
+                if (surface == SurfaceType.BOTTOM) {
                     isBottom = true;
                 }
-                if (surface == "top_middle") {
+                if (surface == SurfaceType.TOP_MIDDLE) {
                     isTopMiddle = true;
                 }
-                if (surface == "bottom_middle") {
+                if (surface == SurfaceType.BOTTOM_MIDDLE) {
                     isBottomMiddle = true;
                 }
             }
@@ -43,16 +44,16 @@ namespace SegmentEditor {
 
         public void SetSurface(string surface) {
             Clear();
-            if (surface == "top") {
+            if (surface == SurfaceType.TOP) {
                 isTop = true;
             }
-            if (surface == "bottom") {
+            if (surface == SurfaceType.BOTTOM) {
                 isBottom = true;
             }
-            if (surface == "top_middle") {
+            if (surface == SurfaceType.TOP_MIDDLE) {
                 isTopMiddle = true;
             }
-            if (surface == "bottom_middle") {
+            if (surface == SurfaceType.BOTTOM_MIDDLE) {
                 isBottomMiddle = true;
             }
         }
@@ -61,16 +62,16 @@ namespace SegmentEditor {
             var surfaces = new List<string>();
 
             if (isTop) {
-                surfaces.Add("top");
+                surfaces.Add(SurfaceType.TOP);
             }
             if (isBottom) {
-                surfaces.Add("bottom");
+                surfaces.Add(SurfaceType.BOTTOM);
             }
             if (isTopMiddle) {
-                surfaces.Add("top_middle");
+                surfaces.Add(SurfaceType.TOP_MIDDLE);
             }
             if (isBottomMiddle) {
-                surfaces.Add("bottom_middle");
+                surfaces.Add(SurfaceType.BOTTOM_MIDDLE);
             }
 
             if (surfaces.Count == 0 || surfaces.Count == 4) {

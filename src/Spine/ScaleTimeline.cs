@@ -14,7 +14,7 @@ namespace Spine {
 
 			var bones = skeleton.bones;
 			var bone = bones.Items[this.boneIndex];
-			if (time >= frames[frames.Length - 3]) { // Time is after last frame.
+			if (time >= frames[frames.Length - ENTRIES]) { // Time is after last frame.
 				bone.scaleX += (bone.data.scaleX * frames[frames.Length + PREV_X] - bone.scaleX) * alpha;
 				bone.scaleY += (bone.data.scaleY * frames[frames.Length + PREV_Y] - bone.scaleY) * alpha;
 				return;
@@ -26,7 +26,7 @@ namespace Spine {
 			var prevY = frames[frame + PREV_Y];
 			var frameTime = frames[frame];
 			// Example: previous key at 1.0, next at 2.0, time 1.25 gives percent 0.25.
-			var percent = GetCurvePercent(frame / 3 - 1, 1 - (time - frameTime) / (frames[frame + PREV_TIME] - frameTime));
+			var percent = GetCurvePercent(frame / ENTRIES - 1, 1 - (time - frameTime) / (frames[frame + PREV_TIME] - frameTime));
 
 			bone.scaleX += (bone.data.scaleX * (prevX + (frames[frame + X] - prevX) * percent) - bone.scaleX) * alpha;
 			bone.scaleY += (bone.data.scaleY * (prevY + (frames[frame + Y] - prevY) * percent) - bone.scaleY) * alpha;

@@ -14,7 +14,7 @@ namespace Spine {
 
 			var bones = skeleton.bones;
 			var bone = bones.Items[this.boneIndex];
-			if (time >= frames[frames.Length - 3]) { // Time is after last frame.
+			if (time >= frames[frames.Length - ENTRIES]) { // Time is after last frame.
 				bone.shearX += (bone.data.shearX + frames[frames.Length + PREV_X] - bone.shearX) * alpha;
 				bone.shearY += (bone.data.shearY + frames[frames.Length + PREV_Y] - bone.shearY) * alpha;
 				return;
@@ -26,7 +26,7 @@ namespace Spine {
 			var prevY = frames[frame + PREV_Y];
 			var frameTime = frames[frame];
 			// Example: previous key at 1.0, next at 2.0, time 1.5 gives percent 0.5.
-			var percent = GetCurvePercent(frame / 3 - 1, 1 - (time - frameTime) / (frames[frame + PREV_TIME] - frameTime));
+			var percent = GetCurvePercent(frame / ENTRIES - 1, 1 - (time - frameTime) / (frames[frame + PREV_TIME] - frameTime));
 
 			bone.shearX += (bone.data.shearX + (prevX + (frames[frame + X] - prevX) * percent) - bone.shearX) * alpha;
 			bone.shearY += (bone.data.shearY + (prevY + (frames[frame + Y] - prevY) * percent) - bone.shearY) * alpha;

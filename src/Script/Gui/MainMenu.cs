@@ -42,7 +42,7 @@ namespace Script.Gui
         private void OnPlayClicked()
         {
             btnPlay.onClick.RemoveAllListeners();
-            MasterAudio.PlaySound("button_click");
+            MasterAudio.PlaySound(SoundType.Button);
             Main.StartEscapeSequence();
         }
 
@@ -80,7 +80,7 @@ namespace Script.Gui
             UpdateCoins();
             UpdatePanels();
             
-            MasterAudio.PlaySound("button_click");
+            MasterAudio.PlaySound(SoundType.Button);
         }
 
         private void OnExtraLifeClicked()
@@ -99,7 +99,7 @@ namespace Script.Gui
             UpdateCoins();
             UpdatePanels();
             
-            MasterAudio.PlaySound("button_click");
+            MasterAudio.PlaySound(SoundType.Button);
         }
 
         private void UpdateCoins()

@@ -16,7 +16,7 @@ namespace Script.Logic
 		public override void ActionOnGet(string key, SplitHorizontalSprite view) {
 			view.gameObject.SetActive(true);
 			if (view.totalWidth == 0) {
-				view.MakeSprites("Background", Utils.StringHelpers.GetNames(string.Format("images/Backgrounds/bg_{0}", key), 1, 4));
+				view.MakeSprites(Data.Types.SortingLayerType.Background, Utils.StringHelpers.GetNames(string.Format("images/Backgrounds/bg_{0}", key), 1, 4));
 			}
 		}
 

@@ -133,7 +133,7 @@ namespace Script.Logic
 			animationController = GetComponent<RunnerAnimation>();
 
 			isFalling = false;
-			currentPath = "bottom";
+			currentPath = SurfaceType.BOTTOM;
 			isUpsideDown = false;
 			isOnMiddle = false;
 			normalSpeed = Constants.runXSpeed;
@@ -155,7 +155,7 @@ namespace Script.Logic
 			input.Dash += Dash;
 			input.Jump += Jump;
 
-			Land("bottom");
+			Land(SurfaceType.BOTTOM);
 		}
 
 		private void OnDrawGizmosSelected()
@@ -214,7 +214,7 @@ namespace Script.Logic
 			isUpsideDown = !isUpsideDown;
 			velocity = new Vector3(0, jumpSpeed * (isUpsideDown ? 1 : -1), 0);
 			animationController.PlayJump();
-			Main.soundsManager.PlayEffect("jump");
+			Main.soundsManager.PlayEffect(SoundType.Jump);
 			Main.playerData.Jumps++;
 			if (jumping != null)
 				jumping(this);
@@ -370,7 +370,7 @@ namespace Script.Logic
 			Vector3 futurePosition = transform.position + velocity * Time.deltaTime;
 
 			bool landing = false;
-			string surface = (isUpsideDown) ? "bottom_middle" : "top_middle";
+			string surface = (isUpsideDown) ? SurfaceType.BOTTOM_MIDDLE : SurfaceType.TOP_MIDDLE;
 			float y = game.GetYAtX(pos, surface);
 			if (y != -1)
 			{
@@ -385,7 +385,7 @@ namespace Script.Logic
 					return surface;
 			}
 
-			surface = (isUpsideDown) ? "top" : "bottom";
+			surface = (isUpsideDown) ? SurfaceType.TOP : SurfaceType.BOTTOM;
 			y = game.GetYAtX(pos, surface);
 			if (y != -1)
 			{
@@ -400,18 +400,18 @@ namespace Script.Logic
 			{
 				if (isUpsideDown)
 				{
-					landing = futurePosition.y + CurrentHeight >= -10f;
+					landing = futurePosition.y + CurrentHeight >= -VERTICAL_DEAD_ZONE;
 				}
 				else
 				{
-					landing = futurePosition.y - CurrentHeight <= (-game.GameHeight) + 10f;
+					landing = futurePosition.y - CurrentHeight <= (-game.GameHeight) + VERTICAL_DEAD_ZONE;
 				}
 			}
 
 			if (landing)
 				return surface;
 
-			return "none";
+			return SurfaceType.NONE;
 		}
 
 		private void SetRotation()
@@ -447,7 +447,7 @@ namespace Script.Logic
 			else
 			{
 				string surface = CheckLanding();
-				if (surface == "none")
+				if (surface == SurfaceType.NONE)
 				{
 					if (transform.position.y > VERTICAL_DEAD_ZONE || transform.position.y < -(game.GameHeight + VERTICAL_DEAD_ZONE))
 					{
@@ -545,16 +545,16 @@ namespace Script.Logic
 			if (isUpsideDown)
 			{
 				if (isOnMiddle)
-					currentPath = "bottom_middle";
+					currentPath = SurfaceType.BOTTOM_MIDDLE;
 				else
-					currentPath = "top";
+					currentPath = SurfaceType.TOP;
 			}
 			else
 			{
 				if (isOnMiddle)
-					currentPath = "top_middle";
+					currentPath = SurfaceType.TOP_MIDDLE;
 				else
-					currentPath = "bottom";
+					currentPath = SurfaceType.BOTTOM;
 			}
 
 			velocity = Vector3.zero;
@@ -620,10 +620,10 @@ namespace Script.Logic
 			SetAlive(true);
 			isFloating = false;
 			isFloatingTransition = false;
-			float possiblePosition = GetLandingPosition("top_middle");
+			float possiblePosition = GetLandingPosition(SurfaceType.TOP_MIDDLE);
 			if (possiblePosition == -1)
-				Land("bottom");
-			else Land("top_middle");
+				Land(SurfaceType.BOTTOM);
+			else Land(SurfaceType.TOP_MIDDLE);
 		}
 
 		public void StartFloating()
@@ -635,7 +635,7 @@ namespace Script.Logic
 			float duration = Constants.powerups.extraLife.duration;
 			float distance = duration * speed;
 			float x = transform.position.x + distance;
-			while (game.GetYAtX(x, "bottom") == -1 || game.GetYAtX(x, "top") == -1)
+			while (game.GetYAtX(x, SurfaceType.BOTTOM) == -1 || game.GetYAtX(x, SurfaceType.TOP) == -1)
 			{
 				duration += 1f;
 				distance = duration * speed;

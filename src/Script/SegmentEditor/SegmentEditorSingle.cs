@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Script.Data.Structs;
 using Script.Data.Structs.GameObjects;
+using Script.Data.Types;
 using SVGImporter;
 using UnityEngine;
 using SegmentEditor;
@@ -195,7 +196,7 @@ namespace Script.SegmentEditor
             // segment.
             newHotspot.transform.SetParent(transform);
             newHotspot.transform.localPosition = Vector3.zero;
-            newHotspot.SendToSurface("bottom");
+            newHotspot.SendToSurface(SurfaceType.BOTTOM);
 
             return newHotspot;
         }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
+using Script.Data.Types;
 using Script.Utils;
 using UnityEngine;
 
@@ -20,7 +21,7 @@ namespace Script.View {
         public float rotationVariant;
         public Vector2 direction;
         public float dieAfter = 5f;
-        public string sortingLayer = "GameItems";
+        public string sortingLayer = SortingLayerType.GameItems;
         public bool isDemo;
         
         void Awake() {

@@ -1,4 +1,5 @@
 using Script.Data.Structs;
+using Script.Data.Types;
 using Script.Utils;
 using System.Collections.Generic;
 using UnityEngine;
@@ -126,8 +127,8 @@ namespace Script.Logic.items
 			float y = 0;
 			switch (path)
 			{
-				case "top":
-				case "bottom_middle":
+				case SurfaceType.TOP:
+				case SurfaceType.BOTTOM_MIDDLE:
 					y = Main.CurrentGame.GetMaxRange(position.x - launchDistance, position.x, path);
 					if (y == -1) {
 						y = Main.CurrentGame.GameHeight / 2;
@@ -135,8 +136,8 @@ namespace Script.Logic.items
 						y += yOffset;
 					}
 					break;
-				case "bottom":
-				case "top_middle":
+				case SurfaceType.BOTTOM:
+				case SurfaceType.TOP_MIDDLE:
 					y = Main.CurrentGame.GetMinRange(position.x - launchDistance, position.x, path);
 					if (y == -1) {
 						y = Main.CurrentGame.GameHeight / 2;
@@ -158,16 +159,16 @@ namespace Script.Logic.items
 
 			if (NumberUtils.ChanceTest(30) || runnerController.isFalling)
 			{
-				path.Add("top");
-				path.Add("bottom");
+				path.Add(SurfaceType.TOP);
+				path.Add(SurfaceType.BOTTOM);
 				if (isMiddlePlatform)
 				{
-					path.Add("top_middle");
-					path.Add("bottom_middle");
+					path.Add(SurfaceType.TOP_MIDDLE);
+					path.Add(SurfaceType.BOTTOM_MIDDLE);
 				}
 				else
 				{
-					path.Add("none");
+					path.Add(SurfaceType.NONE);
 				}
 			}
 			else
@@ -176,22 +177,22 @@ namespace Script.Logic.items
 				{
 					if (runnerController.isUpsideDown)
 					{
-						path.Add("bottom_middle");
+						path.Add(SurfaceType.BOTTOM_MIDDLE);
 					}
 					else
 					{
-						path.Add("top_middle");
+						path.Add(SurfaceType.TOP_MIDDLE);
 					}
 				}
 				else
 				{
 					if (runnerController.isUpsideDown)
 					{
-						path.Add("top");
+						path.Add(SurfaceType.TOP);
 					}
 					else
 					{
-						path.Add("bottom");
+						path.Add(SurfaceType.BOTTOM);
 					}
 				}
 			}
