@@ -85,13 +85,10 @@ public class DroneController : MonoBehaviour {
 		Vector2 diff = (Vector2)(targetTransform.position) - (Vector2)(this.transform.position);
 
 		float rotationAngle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
-		Tweener t = SetGunDirection(rotationAngle, DRONE_AIM_DURATION);
-
-		return t;
+		return SetGunDirection(rotationAngle, DRONE_AIM_DURATION);
 	}
 
 	Tweener SetGunDirection(float angle, float duration) {
-		var t = DOTween.To(() => DroneGunBone.rotation , x => DroneGunBone.rotation = x, angle, duration).SetEase(Ease.InOutSine).SetId(Script.Data.Types.TweenId.GameItems);
-		return t;
+		return DOTween.To(() => DroneGunBone.rotation , x => DroneGunBone.rotation = x, angle, duration).SetEase(Ease.InOutSine).SetId(Script.Data.Types.TweenId.GameItems);
 	}
 }

@@ -73,9 +73,9 @@ public class RunnerAnimation : MonoBehaviour
 
     private void Awake()
     {
-        controller = base.gameObject.GetComponent<RunnerController>();
-        spine = base.gameObject.GetComponentInChildren<SkeletonAnimation>();
-        powerupController = base.gameObject.GetComponent<RunnerPowerupController>();
+        controller = gameObject.GetComponent<RunnerController>();
+        spine = gameObject.GetComponentInChildren<SkeletonAnimation>();
+        powerupController = gameObject.GetComponent<RunnerPowerupController>();
         dashView = spine.transform.Find("Dash").gameObject.GetComponent<DashView>();
 
         powersuitParts = transform.Find("PowersuitParts").GetComponent<ThrowSprites>();
@@ -111,7 +111,7 @@ public class RunnerAnimation : MonoBehaviour
             landingEffect.transform.SetParent(controller.transform);
             landingEffect.transform.localPosition = Vector3.zero;
             landingEffect.transform.localScale = Vector3.one;
-            landingEffect.transform.SetParent(base.transform.root, worldPositionStays: true);
+            landingEffect.transform.SetParent(transform.root, worldPositionStays: true);
             MasterAudio.PlaySound(SoundType.Land);
         }
     }
@@ -196,7 +196,7 @@ public class RunnerAnimation : MonoBehaviour
     public void PlayPlatform(TweenCallback callback)
     {
         platformController = PrefabManager.InstantiatePrefab<HoverBoardController>(PrefabManager.Powerups.Platform);
-        platformController.transform.SetParent(base.transform);
+        platformController.transform.SetParent(transform);
         platformController.transform.localPosition = Vector3.up * platformPosition;
         platformController.transform.localScale = Vector3.one;
         offset = platformOffset;
@@ -289,7 +289,7 @@ public class RunnerAnimation : MonoBehaviour
     private void BurnDeath()
     {
         deathContainer = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.TallezoDeaths.DeathBurn);
-        deathContainer.transform.SetParent(base.transform);
+        deathContainer.transform.SetParent(transform);
         float deathY = 67f;
         deathContainer.transform.localPosition = new Vector3(0f, deathY, 0f);
         Bounce(deathContainer.transform);
@@ -300,7 +300,7 @@ public class RunnerAnimation : MonoBehaviour
     {
         deathContainer = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.TallezoDeaths.DeathFreeze);
         float deathY = 67f;
-        deathContainer.transform.SetParent(base.transform);
+        deathContainer.transform.SetParent(transform);
         deathContainer.transform.localPosition = new Vector3(0f, deathY, 0f);
         Bounce(deathContainer.transform);
         MasterAudio.PlaySound(SoundType.DeathByIce);
@@ -415,7 +415,7 @@ public class RunnerAnimation : MonoBehaviour
     private RessurectionHalo AddHalo()
     {
         RessurectionHalo halo = PrefabManager.InstantiatePrefab<RessurectionHalo>(PrefabManager.Powerups.ResurrectionHalo);
-        halo.transform.SetParent(base.transform);
+        halo.transform.SetParent(transform);
         halo.transform.name = HALO_TRANSFORM_NAME;
         halo.transform.localPosition = new Vector3(0f, 55f, 0f);
         return halo;
@@ -459,7 +459,7 @@ public class RunnerAnimation : MonoBehaviour
     public void OnPowerupDeactivation()
     {
         GameObject fxEnd = PrefabManager.InstantiatePrefab<GameObject>(PrefabManager.Powerups.PowerupFxEnd);
-        fxEnd.transform.SetParent(base.transform);
+        fxEnd.transform.SetParent(transform);
         fxEnd.transform.localPosition = Vector3.zero;
     }
 
